@@ -1,0 +1,29 @@
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using BLSystemReinforcement;
+using BLSystemReinforcement.BLSystem;
+using Application = Autodesk.Revit.ApplicationServices.Application;
+using Document = Autodesk.Revit.DB.Document;
+
+namespace ServiceReinforcement
+{
+    /// <summary>
+    /// Wraps fabric area type creation so it runs inside a transaction.
+    /// </summary>
+    internal class ServiceFabricAreaType
+    {
+        /// <summary>
+        /// Returns the id of the new default type; stays null if the transaction delegate does not
+        /// run.
+        /// </summary>
+        public static ElementId CreateDefaultFabricAreaType(Document doc)
+        {
+            ElementId ptype = null;
+            Transact.Using(doc, () =>
+            {
+                ptype = FabricAreaType.CreateDefaultFabricAreaType(doc);
+            });
+            return ptype;
+        }
+    }
+}
