@@ -105,6 +105,7 @@ namespace ServiceReinforcement
         object rebarHookTypeId)
         {
             Element hostElementDb = ConvertingDataFactory.TryGetRevitElement<Element>(HostElement, doc).Element;
+            ElementId _areaReinforcementTypeId = ConvertingDataFactory.TryGetElementId(areaReinforcementTypeId, false).Id;
             ElementId rebarBarTypeIdGetter = ConvertingDataFactory.TryGetElementId(rebarBarTypeId, false).Id;
             ElementId _rebarHookTypeidGetter = ConvertingDataFactory.TryGetElementId(rebarHookTypeId, false).Id;
             XYZ _majorDirector = ConvertingDataFactory.TryGetOrSetDbXYZ(majorDirection).XYZ;
@@ -120,10 +121,10 @@ namespace ServiceReinforcement
             }
             Transact.Using(doc, () =>
             {
-                // This overload takes boundary curves instead of using the host outline, and
-                // areaReinforcementTypeId is not used; the default type is always created instead.
+                // This overload takes boundary curves instead of using the host outline, with the
+                // caller's area reinforcement type.
                 areaReinforcement = AreaReinforcement.Create(doc, hostElementDb, dbCurves, _majorDirector,
-                ServiceAreaReinforcementType.CreateDefaultAreaReinforcementType(doc), rebarBarTypeIdGetter,
+                _areaReinforcementTypeId, rebarBarTypeIdGetter,
                 _rebarHookTypeidGetter);
             });
             return areaReinforcement;

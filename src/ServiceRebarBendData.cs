@@ -136,8 +136,7 @@ namespace ServiceReinforcement
         }
 
         /// <summary>
-        /// Returns the start hook angle after passing it through the same millimetre conversion
-        /// used for lengths.
+        /// Returns the start hook angle in whole degrees, as it is stored.
         /// </summary>
         public static double GetHookAngle0(Autodesk.Revit.DB.Document doc, object rebarBendData)
         {
@@ -146,34 +145,33 @@ namespace ServiceReinforcement
             Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
 
             //Variable
-            var y = ConvertingDataFactory.ConvertFromInternalInMM(x.HookAngle0);
+            var y = x.HookAngle0;
 
             //Result
             return y;
         }
 
         /// <summary>
-        /// Stores the start hook angle. The value goes through the millimetre conversion, is
-        /// rounded to the nearest whole number and is then truncated to an int, because the
-        /// property is an integer.
+        /// Stores the start hook angle in degrees. The value is rounded to the nearest whole
+        /// number and then cast to an int, because the property is an integer.
         /// </summary>
         public static void SetHookAngle0(Autodesk.Revit.DB.Document doc, object rebarBendData, double valueInMm)
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            // Math.Round with zero digits uses banker's rounding here, so a converted value of 2.5
+            // Math.Round with zero digits uses banker's rounding here, so a value of 2.5
             // becomes 2 and 3.5 becomes 4.
             Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
 
             //Variable
-            int a = (int)Math.Round(ConvertingDataFactory.ConvertToInternalInMM(valueInMm), 0);
+            int a = (int)Math.Round(valueInMm, 0);
 
             //Set Variable to Element
             x.HookAngle0 = a;
         }
 
         /// <summary>
-        /// Returns the end hook angle using the same conversion as the start hook angle.
+        /// Returns the end hook angle as it is stored, like the start hook angle.
         /// </summary>
         public static double GetHookAngle1(Autodesk.Revit.DB.Document doc, object rebarBendData)
         {
@@ -182,7 +180,7 @@ namespace ServiceReinforcement
             Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
 
             //Variable
-            var y = ConvertingDataFactory.ConvertFromInternalInMM(x.HookAngle1);
+            var y = x.HookAngle1;
 
             //Result
             return y;
@@ -198,7 +196,7 @@ namespace ServiceReinforcement
             Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
 
             //Variable
-            int a = (int)Math.Round(ConvertingDataFactory.ConvertToInternalInMM(valueInMm), 0);
+            int a = (int)Math.Round(valueInMm, 0);
 
             //Set Variable to Element
             x.HookAngle1 = a;
