@@ -1,6 +1,5 @@
 using Autodesk.DesignScript.Geometry;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Steel;
 using Autodesk.Revit.DB.Structure;
 using BLSystemReinforcement;
 using BLSystemReinforcement.BLSystem;

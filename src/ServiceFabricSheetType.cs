@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using BLSystemReinforcement;
 using BLSystemReinforcement.BLSystem;
-using Application = Autodesk.Revit.ApplicationServices.Application;
 using Document = Autodesk.Revit.DB.Document;
 
 namespace ServiceReinforcement

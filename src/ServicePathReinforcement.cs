@@ -6,7 +6,6 @@ using BLSystemReinforcement;
 using BLSystemReinforcement.BLSystem;
 using BLSystemReinforcement.BLSystem.ConvToCurveDb;
 using BLSystemReinforcement.BLSystem.ConvToElementId;
-using Application = Autodesk.Revit.ApplicationServices.Application;
 using Rebar = Autodesk.Revit.DB.Structure.Rebar;
 using View3D = Autodesk.Revit.DB.View3D;
 

@@ -5,6 +5,7 @@ using Autodesk.Revit.DB;
 using BLSystemReinforcement;
 using BLSystemReinforcement.BLSystem;
 using BLSystemReinforcement.RevitWrappers;
+using BLSystem = BLSystemReinforcement.BLSystem;
 
 namespace ServiceReinforcement
 {

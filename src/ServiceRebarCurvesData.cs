@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
-using BLCaribou.BLSystem.Iterator;
 using BLSystemReinforcement.BLGeometry;
 using BLSystemReinforcement.BLSystem;
 using BLSystemReinforcement.BLSystem.Iterator;
