@@ -14,6 +14,7 @@ namespace Autodesk.Revit.DB.Structure
     public abstract class RebarBarSet : Element
     {
         private List<Curve> curves;
+        private List<List<Curve>> freeFormBars;
         private XYZ normal;
         private RebarBarType barType;
         private RebarHookType hook0;
@@ -56,6 +57,7 @@ namespace Autodesk.Revit.DB.Structure
             barType = source.barType;
             Host = source.Host;
             curves = source.curves.ToList();
+            freeFormBars = source.freeFormBars;
             normal = source.normal;
             style = source.style;
             Shape = source.Shape;
@@ -199,15 +201,24 @@ namespace Autodesk.Revit.DB.Structure
         internal IList<Curve> DrivingCurves() => curves.ToList();
 
         /// <summary>
-        /// The curves of one bar: the set's curves moved barIndex spacings towards the side the
-        /// bars lie on; with all multiplanar curves and a depth, the same curves again moved by the
-        /// depth along the normal.
+        /// Makes each curve list one bar of the set, so the set has one bar position per list.
+        /// </summary>
+        internal void SetFreeFormBars(List<List<Curve>> bars)
+        {
+            freeFormBars = bars;
+            NumberOfBarPositions = bars.Count;
+        }
+
+        /// <summary>
+        /// The curves of one bar: the set's curves (a free-form set's: that bar's curves) moved
+        /// barIndex spacings towards the side the bars lie on; with all multiplanar curves and a
+        /// depth, the same curves again moved by the depth along the normal.
         /// </summary>
         internal IList<Curve> Centerlines(MultiplanarOption option, int barIndex)
         {
             CheckBarIndex(barIndex);
             XYZ offset = SideNormal * (barIndex * spacing);
-            List<Curve> result = curves.Select(c => c.Moved(offset)).ToList();
+            List<Curve> result = (freeFormBars == null ? curves : freeFormBars[barIndex]).Select(c => c.Moved(offset)).ToList();
             if (option == MultiplanarOption.IncludeAllMultiplanarCurves && Depth > 0)
             {
                 XYZ depth = normal * Depth;
@@ -245,6 +256,7 @@ namespace Autodesk.Revit.DB.Structure
             Check.Positive(spacing, nameof(spacing));
             Check.NotNegative(arrayLength, nameof(arrayLength));
             int spaces = Math.Max(0, (int)Math.Ceiling(arrayLength / spacing - Check.Tolerance));
+            MaxBarSpacing = spacing;
             SetLayout(RebarLayoutRule.MaximumSpacing, spaces + 1, spaces == 0 ? 0 : arrayLength / spaces, arrayLength, barsOnNormalSide, includeFirstBar, includeLastBar);
         }
 
@@ -345,9 +357,9 @@ namespace Autodesk.Revit.DB.Structure
         internal Rebar(Document document, RebarBarSet source) : base(document, source) { }
 
         /// <summary>
-        /// A free-form rebar from curve loops, or null with the reason in validationResult: a loop
-        /// without curves (or no loop) gives EmptyCurveLoop, a curve not starting where the one
-        /// before ends gives DiscontinuousCurveLoop.
+        /// A free-form rebar from curve loops, one bar per loop with that loop's curves, or null
+        /// with the reason in validationResult: a loop without curves (or no loop) gives
+        /// EmptyCurveLoop, a curve not starting where the one before ends gives DiscontinuousCurveLoop.
         /// </summary>
         public static Rebar CreateFreeForm(Document doc, RebarBarType barType, Element host, IList<CurveLoop> curves, out RebarFreeFormValidationResult validationResult)
         {
@@ -357,7 +369,7 @@ namespace Autodesk.Revit.DB.Structure
             Check.NotNull(curves, nameof(curves));
             Check.SameDocument(doc, barType, nameof(barType));
             Check.SameDocument(doc, host, nameof(host));
-            var all = new List<Curve>();
+            var bars = new List<List<Curve>>();
             validationResult = curves.Count == 0 ? RebarFreeFormValidationResult.EmptyCurveLoop : RebarFreeFormValidationResult.Success;
             if (validationResult != RebarFreeFormValidationResult.Success) return null;
             foreach (CurveLoop loop in curves)
@@ -367,10 +379,13 @@ namespace Autodesk.Revit.DB.Structure
                 else if (Enumerable.Range(1, list.Count - 1).Any(i => !list[i - 1].GetEndPoint(1).IsAlmostEqualTo(list[i].GetEndPoint(0))))
                     validationResult = RebarFreeFormValidationResult.DiscontinuousCurveLoop;
                 if (validationResult != RebarFreeFormValidationResult.Success) return null;
-                all.AddRange(list);
+                bars.Add(list);
             }
-            return new Rebar(doc, barType, host, all, StructureGeometry.NormalOf(all), RebarStyle.Standard, null, null, null,
+            List<Curve> all = bars.SelectMany(bar => bar).ToList();
+            var rebar = new Rebar(doc, barType, host, all, StructureGeometry.NormalOf(all), RebarStyle.Standard, null, null, null,
                 RebarHookOrientation.Left, RebarHookOrientation.Left, true);
+            rebar.SetFreeFormBars(bars);
+            return rebar;
         }
 
         /// <summary>
@@ -454,6 +469,9 @@ namespace Autodesk.Revit.DB.Structure
             set => IncludeLast = value;
         }
 
+        /// <summary>
+        /// The spacing of the MaximumSpacing layout last set, or the value last set here.
+        /// </summary>
         public double MaxSpacing
         {
             get => MaxBarSpacing;

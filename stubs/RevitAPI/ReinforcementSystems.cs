@@ -156,7 +156,8 @@ namespace Autodesk.Revit.DB.Structure
         /// <summary>
         /// The path curves (a chain) become model curves; the one bar set has the path curves and,
         /// as normal, the horizontal perpendicular Z x (first curve's direction), reversed when
-        /// flip. InvalidElementId as a hook id means no hook at that end.
+        /// flip. InvalidElementId as a hook id means no hook at that end. A new straight RebarShape
+        /// of the document is the primary and the alternating bar shape.
         /// </summary>
         public static PathReinforcement Create(Document document, Element hostElement, IList<Curve> curveArray, bool flip,
             ElementId pathReinforcementTypeId, ElementId rebarBarTypeId, ElementId startRebarHookTypeId, ElementId endRebarHookTypeId)
@@ -174,6 +175,7 @@ namespace Autodesk.Revit.DB.Structure
             normal = normal.Normalize() * (flip ? -1 : 1);
 
             var pathReinforcement = new PathReinforcement(document, pathReinforcementTypeId);
+            pathReinforcement.primaryBarShapeId = pathReinforcement.alternatingBarShapeId = RebarShape.Create(document).Id;
             foreach (Curve curve in path) pathReinforcement.curveElementIds.Add(new ModelCurve(document, curve).Id);
             pathReinforcement.rebarInSystemIds.Add(new RebarInSystem(document, barType, hostElement, path, normal, startHook, endHook).Id);
             return pathReinforcement;
@@ -189,7 +191,7 @@ namespace Autodesk.Revit.DB.Structure
         public double AdditionalOffset { get; set; }
 
         /// <summary>
-        /// A RebarShape of the document, or InvalidElementId (the default).
+        /// A RebarShape of the document, or InvalidElementId.
         /// </summary>
         public ElementId PrimaryBarShapeId
         {
@@ -198,7 +200,7 @@ namespace Autodesk.Revit.DB.Structure
         }
 
         /// <summary>
-        /// A RebarShape of the document, or InvalidElementId (the default).
+        /// A RebarShape of the document, or InvalidElementId.
         /// </summary>
         public ElementId AlternatingBarShapeId
         {

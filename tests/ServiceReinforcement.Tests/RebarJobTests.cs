@@ -83,6 +83,8 @@ namespace ServiceReinforcement.Tests
             Assert.False(ServiceRebar.GetIncludeLastBar(Doc, rebar));
             Assert.Equal(ElementId.InvalidElementId, ServiceRebar.GroupId(Doc, rebar));
 
+            ServiceRebarShapeDrivenAccessor.SetLayoutAsMaximumSpacing(Doc, rebar, 300 / 304.8, 1200 / 304.8, true, true, true);
+            Assert.Equal(300, ServiceRebar.GetMaxSpacing(Doc, rebar), 9);
             ServiceRebar.SetMaxSpacing(Doc, rebar, 250);
             Assert.Equal(250 / 304.8, rebar.MaxSpacing, 12);
             Assert.Equal(250, ServiceRebar.GetMaxSpacing(Doc, rebar), 9);

@@ -334,6 +334,8 @@ namespace ServiceReinforcement.Tests
             ServicePathReinforcement.AdditionalOffset(Doc, pathReinforcement, 30);
             Assert.Equal(30, ServicePathReinforcement.AdditionalOffset(Doc, pathReinforcement), 9);
 
+            var straight = Assert.IsType<RebarShape>(ServicePathReinforcement.PrimaryBarShape(Doc, pathReinforcement));
+            Assert.Same(straight, ServicePathReinforcement.AlternatingBarShape(Doc, pathReinforcement));
             RebarShape alternating = RebarShape.Create(Doc);
             ServicePathReinforcement.PrimaryBarShape(Doc, pathReinforcement, model.Shape);
             ServicePathReinforcement.AlternatingBarShape(Doc, pathReinforcement, alternating.Id);
@@ -353,12 +355,18 @@ namespace ServiceReinforcement.Tests
         [Fact]
         public void RebarIsCreatedFreeFormFromCurvesFromCurvesAndShapeAndFromAShape()
         {
-            DS.Curve[] rectangle = Model.Rectangle(1000, 500);
-            var freeForm = ServiceRebar.CreateFreeForm(Doc, model.BarType, model.Host, new List<CurveLoopWrapper> { ServiceCurveLoopWrapper.FromListOfCurves(Doc, rectangle) });
+            DS.Curve[] u = { Model.Line(0, 500, 0, 0, 0, 0), Model.Line(0, 0, 0, 1000, 0, 0), Model.Line(1000, 0, 0, 1000, 500, 0) };
+            DS.Curve[] beside = { Model.Line(0, 800, 0, 1000, 800, 0) };
+            var freeForm = ServiceRebar.CreateFreeForm(Doc, model.BarType, model.Host,
+                new List<CurveLoopWrapper> { ServiceCurveLoopWrapper.FromListOfCurves(Doc, u), ServiceCurveLoopWrapper.FromListOfCurves(Doc, beside) });
+            Assert.Equal(2, freeForm.NumberOfBarPositions);
             IList<Curve> freeCurves = freeForm.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, 0);
-            Assert.Equal(4, freeCurves.Count);
-            Assert.Equal(1000, Mm(freeCurves[1].GetEndPoint(0).X), 6);
-            Assert.Equal(500, Mm(freeCurves[1].GetEndPoint(1).Y), 6);
+            Assert.Equal(3, freeCurves.Count);
+            Assert.Equal(1000, Mm(freeCurves[1].GetEndPoint(1).X), 6);
+            Assert.Equal(500, Mm(freeCurves[2].GetEndPoint(1).Y), 6);
+            Curve besideCurve = freeForm.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, 1).Single();
+            Assert.Equal(800, Mm(besideCurve.GetEndPoint(0).Y), 6);
+            Assert.Equal(1000, Mm(besideCurve.GetEndPoint(1).X), 6);
 
             var normal = DS.Vector.ByCoordinates(0, 1, 0);
             var fromCurves = ServiceRebar.CreateFromCurves(Doc, "StirrupTie", model.BarType.Id, model.HookType, null, model.Host, normal,
