@@ -43,24 +43,6 @@ namespace Autodesk.Revit.DB.Structure
             major.Pattern == FabricSheetLayoutPattern.QuantitativeSpacing || minor.Pattern == FabricSheetLayoutPattern.QuantitativeSpacing;
 
         /// <summary>
-        /// The pattern last set for the major wires; setting it keeps the wires where they are.
-        /// </summary>
-        public FabricSheetLayoutPattern MajorLayoutPattern
-        {
-            get => major.Pattern;
-            set => major.Pattern = value;
-        }
-
-        /// <summary>
-        /// The pattern last set for the minor wires; setting it keeps the wires where they are.
-        /// </summary>
-        public FabricSheetLayoutPattern MinorLayoutPattern
-        {
-            get => minor.Pattern;
-            set => minor.Pattern = value;
-        }
-
-        /// <summary>
         /// As many major wires at the spacing as fit from the start overhang.
         /// </summary>
         public void SetMajorLayoutAsActualSpacing(double overallWidth, double minorStartOverhang, double spacing) =>

@@ -128,8 +128,6 @@ namespace Autodesk.Revit.DB
             return new Arc(center, radius, xAxis, yAxis, sweep);
         }
 
-        public XYZ Center => center;
-
         public double Radius => radius;
 
         public override XYZ GetEndPoint(int index) => Evaluate(index == 0 ? 0 : 1, true);

@@ -126,13 +126,8 @@ namespace Autodesk.Revit.DB.Structure
         /// </summary>
         public static IList<ElementId> RemoveAreaReinforcementSystem(Document doc, AreaReinforcement system)
         {
-            Check.NotNull(doc, nameof(doc));
             Check.NotNull(system, nameof(system));
-            if (doc.GetElement(system.Id) != system) throw new ArgumentException("The area reinforcement is not in the document.", nameof(system));
-            IList<ElementId> rebarIds = ReinforcementSystem.Release(doc, system.rebarInSystemIds);
-            foreach (ElementId id in system.boundaryCurveIds) doc.Remove(id);
-            doc.Remove(system.Id);
-            return rebarIds;
+            return ReinforcementSystem.Release(doc, system, system.rebarInSystemIds, system.boundaryCurveIds);
         }
     }
 
@@ -145,8 +140,8 @@ namespace Autodesk.Revit.DB.Structure
         private readonly List<ElementId> rebarInSystemIds = new List<ElementId>();
         private readonly PerViewFlag solid = new PerViewFlag();
         private readonly PerViewFlag unobscured = new PerViewFlag();
-        private ElementId primaryBarShapeId = ElementId.InvalidElementId;
-        private ElementId alternatingBarShapeId = ElementId.InvalidElementId;
+        private ElementId primaryBarShapeId;
+        private ElementId alternatingBarShapeId;
 
         private PathReinforcement(Document document, ElementId typeId) : base(document)
         {
@@ -228,24 +223,21 @@ namespace Autodesk.Revit.DB.Structure
         /// </summary>
         public static IList<ElementId> RemovePathReinforcementSystem(Document doc, PathReinforcement system)
         {
-            Check.NotNull(doc, nameof(doc));
             Check.NotNull(system, nameof(system));
-            if (doc.GetElement(system.Id) != system) throw new ArgumentException("The path reinforcement is not in the document.", nameof(system));
-            IList<ElementId> rebarIds = ReinforcementSystem.Release(doc, system.rebarInSystemIds);
-            foreach (ElementId id in system.curveElementIds) doc.Remove(id);
-            doc.Remove(system.Id);
-            return rebarIds;
+            return ReinforcementSystem.Release(doc, system, system.rebarInSystemIds, system.curveElementIds);
         }
     }
 
     internal static class ReinforcementSystem
     {
         /// <summary>
-        /// Replaces each bar set still in the document by a Rebar of the same state; returns the
-        /// new ids in order.
+        /// Replaces each bar set still in the document by a Rebar of the same state and deletes
+        /// the system and its curves; returns the new ids in order.
         /// </summary>
-        internal static IList<ElementId> Release(Document doc, IEnumerable<ElementId> rebarInSystemIds)
+        internal static IList<ElementId> Release(Document doc, Element system, IEnumerable<ElementId> rebarInSystemIds, IEnumerable<ElementId> curveIds)
         {
+            Check.NotNull(doc, nameof(doc));
+            if (doc.GetElement(system.Id) != system) throw new ArgumentException("The reinforcement system is not in the document.", nameof(system));
             var rebarIds = new List<ElementId>();
             foreach (ElementId id in rebarInSystemIds)
             {
@@ -253,6 +245,8 @@ namespace Autodesk.Revit.DB.Structure
                 rebarIds.Add(new Rebar(doc, bars).Id);
                 doc.Remove(id);
             }
+            foreach (ElementId id in curveIds) doc.Remove(id);
+            doc.Remove(system.Id);
             return rebarIds;
         }
     }
