@@ -169,8 +169,7 @@ return fabricArea;
     }
 
     /// <summary>
-    /// Sets the property directly with no transaction here, so the caller must already have one
-    /// open.
+    /// Sets the property inside a transaction, the caller's when one is open.
     /// </summary>
     public static void CoverOffset(Document doc, object FabricArea, double CoverOffset)
     {
@@ -180,7 +179,10 @@ return fabricArea;
 
         // The millimetre input is converted to internal units; for example 25 mm becomes about
         // 0.082 internal units.
-        fabricArea.CoverOffset = ConvertingDataFactory.ConvertToInternalInMM(CoverOffset);
+        Transact.Using(doc, () =>
+        {
+            fabricArea.CoverOffset = ConvertingDataFactory.ConvertToInternalInMM(CoverOffset);
+        });
     }
 
     public static Autodesk.DesignScript.Geometry.Vector MajorDirection(Document doc, object FabricArea)
@@ -237,8 +239,10 @@ return fabricArea;
 
         var fabricSheetType = ConvertingDataFactory.TryGetRevitElement<FabricSheetType>(FabricSheetType, doc).Element;
 
-        // Assigned without a transaction, like the other setters in this class.
-        fabricArea.FabricSheetTypeId = fabricSheetType.Id;
+        Transact.Using(doc, () =>
+        {
+            fabricArea.FabricSheetTypeId = fabricSheetType.Id;
+        });
 
 
     }
@@ -261,8 +265,10 @@ return fabricArea;
 
         var fabricArea = ConvertingDataFactory.TryGetRevitElement<FabricArea>(FabricArea, doc).Element;
 
-        // Written without a transaction; the caller must have one open.
-        fabricArea.MajorLapSpliceLength = ConvertingDataFactory.ConvertToInternalInMM(Length);
+        Transact.Using(doc, () =>
+        {
+            fabricArea.MajorLapSpliceLength = ConvertingDataFactory.ConvertToInternalInMM(Length);
+        });
     }
 
     public static FabricSheetAlignment MajorSheetAlignment(Document doc, object FabricArea)
@@ -284,7 +290,10 @@ return fabricArea;
         // the enum.
         var value = ServiceFabricSheetAlignment.GetValue(fabricSheetAlignment);
 
-        fabricArea.MajorSheetAlignment = (FabricSheetAlignment)value;
+        Transact.Using(doc, () =>
+        {
+            fabricArea.MajorSheetAlignment = (FabricSheetAlignment)value;
+        });
     }
 
     public static double MinorLapSpliceLength(Document doc, object FabricArea)
@@ -302,8 +311,10 @@ return fabricArea;
 
         var fabricArea = ConvertingDataFactory.TryGetRevitElement<FabricArea>(FabricArea, doc).Element;
 
-        // Written without a transaction; the caller must have one open.
-        fabricArea.MinorLapSpliceLength = ConvertingDataFactory.ConvertToInternalInMM(Length);
+        Transact.Using(doc, () =>
+        {
+            fabricArea.MinorLapSpliceLength = ConvertingDataFactory.ConvertToInternalInMM(Length);
+        });
     }
 
     public static FabricSheetAlignment MinorSheetAlignment(Document doc, object FabricArea)
@@ -323,7 +334,10 @@ return fabricArea;
 
         var value = ServiceFabricSheetAlignment.GetValue(fabricSheetAlignment);
 
-        fabricArea.MinorSheetAlignment = (FabricSheetAlignment)value;
+        Transact.Using(doc, () =>
+        {
+            fabricArea.MinorSheetAlignment = (FabricSheetAlignment)value;
+        });
     }
 }
 }

@@ -152,8 +152,7 @@ namespace ServiceReinforcement
         }
 
         /// <summary>
-        /// Replaces the bend profile with the wrapped loop, calling Revit directly without opening
-        /// a transaction.
+        /// Replaces the bend profile with the wrapped loop inside a transaction.
         /// </summary>
         public static void SetBendProfile(Autodesk.Revit.DB.Document doc, object FabricSheet, BLSystemReinforcement.RevitWrappers.CurveLoopWrapper curveLoopWrapper)
         {
@@ -162,7 +161,10 @@ namespace ServiceReinforcement
             Autodesk.Revit.DB.Structure.FabricSheet x = FabricSheet_.Element;
 
             //Actual Method
-            x.SetBendProfile(curveLoopWrapper.GetLoop());
+            BLSystemReinforcement.Transact.Using(doc, () =>
+            {
+                x.SetBendProfile(curveLoopWrapper.GetLoop());
+            });
         }
 
         /// <summary>
@@ -183,7 +185,7 @@ namespace ServiceReinforcement
         }
 
         /// <summary>
-        /// Writes the cut length from millimetres, with no transaction around the assignment.
+        /// Writes the cut length from millimetres inside a transaction.
         /// </summary>
         public static void BentFabricLongitudinalCutLength(Autodesk.Revit.DB.Document doc, object FabricSheet, double lengthMM)
         {
@@ -192,7 +194,10 @@ namespace ServiceReinforcement
             Autodesk.Revit.DB.Structure.FabricSheet x = FabricSheet_.Element;
 
             //Actual
-            x.BentFabricLongitudinalCutLength = ConvertingDataFactory.ConvertToInternalInMM(lengthMM);
+            BLSystemReinforcement.Transact.Using(doc, () =>
+            {
+                x.BentFabricLongitudinalCutLength = ConvertingDataFactory.ConvertToInternalInMM(lengthMM);
+            });
 
         }
 
@@ -222,7 +227,10 @@ namespace ServiceReinforcement
             Autodesk.Revit.DB.Structure.FabricSheet x = FabricSheet_.Element;
 
             //Actual
-            x.CoverOffset = ConvertingDataFactory.ConvertToInternalInMM(lengthMM);
+            BLSystemReinforcement.Transact.Using(doc, () =>
+            {
+                x.CoverOffset = ConvertingDataFactory.ConvertToInternalInMM(lengthMM);
+            });
         }
 
         #endregion

@@ -260,19 +260,24 @@ namespace ServiceReinforcement
         }
 
         /// <summary>
-        /// These lap splice setters write directly with no transaction, unlike the layout setters,
-        /// so they require one opened by the caller.
+        /// These lap splice setters write inside a transaction, like the layout setters.
         /// </summary>
         public static void MajorLapSpliceLength(Document doc, object fabricSheetType, double value)
         {
             double internalVal = ConvertingDataFactory.ConvertToInternalInMM(value);
-            ConvertingDataFactory.TryGetRevitElement<FabricSheetType>(fabricSheetType, doc).Element.MajorLapSpliceLength = internalVal;
+            Transact.Using(doc, () =>
+            {
+                ConvertingDataFactory.TryGetRevitElement<FabricSheetType>(fabricSheetType, doc).Element.MajorLapSpliceLength = internalVal;
+            });
         }
 
         public static void MinorLapSpliceLength(Document doc, object fabricSheetType, double value)
         {
             double internalVal = ConvertingDataFactory.ConvertToInternalInMM(value);
-            ConvertingDataFactory.TryGetRevitElement<FabricSheetType>(fabricSheetType, doc).Element.MinorLapSpliceLength = internalVal;
+            Transact.Using(doc, () =>
+            {
+                ConvertingDataFactory.TryGetRevitElement<FabricSheetType>(fabricSheetType, doc).Element.MinorLapSpliceLength = internalVal;
+            });
         }
     }
 }

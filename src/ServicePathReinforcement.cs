@@ -161,9 +161,10 @@ namespace ServiceReinforcement
             var pathReinforcementDb = ConvertingDataFactory
                 .TryGetRevitElement<PathReinforcement>(pathReinforcement, doc).Element;
 
-            // This setter writes the property directly without opening a transaction, unlike the
-            // shape setters, so the caller must already be inside one.
-            pathReinforcementDb.AdditionalOffset = ConvertingDataFactory.ConvertToInternalInMM(offsetMM);
+            Transact.Using(doc, () =>
+            {
+                pathReinforcementDb.AdditionalOffset = ConvertingDataFactory.ConvertToInternalInMM(offsetMM);
+            });
         }
 
         public static Element PrimaryBarShape(Document doc, object pathReinforcement)

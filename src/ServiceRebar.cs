@@ -243,15 +243,18 @@ namespace ServiceReinforcement
         }
 
         /// <summary>
-        /// This setter, like the other setters below, opens no transaction, so the caller must
-        /// already hold one on doc.
+        /// This setter, like the other setters below, writes inside a transaction, the caller's
+        /// when one is open on doc.
         /// </summary>
         public static void SetDistributionType(Document doc, object Rebar, object DistributionType)
         {
             var rebar = Rebar.TryGetRevitElement<Rebar>(doc).Element;
             var dbDistributionType = (DistributionType)ServiceDistributionType.GetValue(DistributionType);
 
-            rebar.DistributionType = dbDistributionType;
+            Transact.Using(doc, () =>
+            {
+                rebar.DistributionType = dbDistributionType;
+            });
         }
 
         public static bool GetIncludeFirstBar(Document doc, object Rebar)
@@ -263,7 +266,10 @@ namespace ServiceReinforcement
         public static void SetIncludeFirstBar(Document doc, object Rebar, bool Include)
         {
             var rebar = Rebar.TryGetRevitElement<Rebar>(doc).Element;
-            rebar.IncludeFirstBar = Include;
+            Transact.Using(doc, () =>
+            {
+                rebar.IncludeFirstBar = Include;
+            });
         }
 
         public static bool GetIncludeLastBar(Document doc, object Rebar)
@@ -275,7 +281,10 @@ namespace ServiceReinforcement
         public static void SetIncludeLastBar(Document doc, object Rebar, bool Include)
         {
             var rebar = Rebar.TryGetRevitElement<Rebar>(doc).Element;
-            rebar.IncludeLastBar = Include;
+            Transact.Using(doc, () =>
+            {
+                rebar.IncludeLastBar = Include;
+            });
         }
 
         public static ElementId GroupId(Document doc, object Rebar)
@@ -301,7 +310,10 @@ namespace ServiceReinforcement
             var rebar = Rebar.TryGetRevitElement<Rebar>(doc).Element;
             // The value given is in millimetres and is converted to internal units before
             // assignment.
-            rebar.MaxSpacing = MaxSpacing.ConvertToInternalInMM();
+            Transact.Using(doc, () =>
+            {
+                rebar.MaxSpacing = MaxSpacing.ConvertToInternalInMM();
+            });
         }
         
         public static string GetScheduleMark(Document doc, object Rebar)
@@ -313,7 +325,10 @@ namespace ServiceReinforcement
         public static void SetScheduleMark(Document doc, object Rebar, string ScheduleMark)
         {
             var rebar = Rebar.TryGetRevitElement<Rebar>(doc).Element;
-            rebar.ScheduleMark = ScheduleMark;
+            Transact.Using(doc, () =>
+            {
+                rebar.ScheduleMark = ScheduleMark;
+            });
         }
     }
 

@@ -530,7 +530,10 @@ namespace ServiceReinforcement
         public static void SetScheduleMark(Document doc, Object RebarContainer, string ScheduleMark) 
         {
             var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
-            dbRebarContainer.ScheduleMark = ScheduleMark; 
+            Transact.Using(doc, () =>
+            {
+                dbRebarContainer.ScheduleMark = ScheduleMark;
+            });
         }
         #endregion
 

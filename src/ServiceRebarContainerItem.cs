@@ -41,14 +41,16 @@ namespace ServiceReinforcement
       }
       
       /// <summary>
-      /// This changes the view's presentation state but is called outside T.Using, unlike
-      /// SetPresentationMode.
+      /// This changes the view's presentation state inside T.Using, like SetPresentationMode.
       /// </summary>
       public static void ClearPresentationMode(Document doc, object RebarContainerItem, object View)
       {
         RebarContainerItem dbContainerItem = BL.ConvertingDataFactory.TryGetRevitElement<RebarContainerItem>(RebarContainerItem, doc).Element;
         View dbView = BL.ConvertingDataFactory.TryGetRevitElement<View>(View, doc).Element;
-        dbContainerItem.ClearPresentationMode(dbView);
+        T.Using(doc, () =>
+        {
+          dbContainerItem.ClearPresentationMode(dbView);
+        });
       }
         
       public static IList<Curve> ComputeDrivingCurve(Document doc, object RebarContainerItem)
@@ -256,9 +258,10 @@ namespace ServiceReinforcement
       public static void SetMaxSpacing(Document doc, object RebarContainerItem, double spacingMM)
       {
         RebarContainerItem dbContainerItem = BL.ConvertingDataFactory.TryGetRevitElement<RebarContainerItem>(RebarContainerItem, doc).Element;
-        // This assignment changes the model but is made outside T.Using, unlike the layout
-        // setters.
-        dbContainerItem.MaxSpacing = BL.ConvertingDataFactory.ConvertToInternalInMM(spacingMM);
+        T.Using(doc, () =>
+        {
+          dbContainerItem.MaxSpacing = BL.ConvertingDataFactory.ConvertToInternalInMM(spacingMM);
+        });
       }
 
       public static double GetMultiplanarDepth(Document doc, object RebarContainerItem)
@@ -270,7 +273,10 @@ namespace ServiceReinforcement
       {
         RebarContainerItem dbContainerItem = BL.ConvertingDataFactory.TryGetRevitElement<RebarContainerItem>(RebarContainerItem, doc).Element;
         // The depth input is taken as millimetres even though its name has no MM suffix.
-        dbContainerItem.MultiplanarDepth = BL.ConvertingDataFactory.ConvertToInternalInMM(multiplanarDepth);
+        T.Using(doc, () =>
+        {
+          dbContainerItem.MultiplanarDepth = BL.ConvertingDataFactory.ConvertToInternalInMM(multiplanarDepth);
+        });
       }
 
       public static double GetPitch(Document doc, object RebarContainerItem)
@@ -282,7 +288,10 @@ namespace ServiceReinforcement
       {
         RebarContainerItem dbContainerItem = BL.ConvertingDataFactory.TryGetRevitElement<RebarContainerItem>(RebarContainerItem, doc).Element;
         // Pitch is taken in millimetres and stored in internal units.
-        dbContainerItem.Pitch = BL.ConvertingDataFactory.ConvertToInternalInMM(pitch);
+        T.Using(doc, () =>
+        {
+          dbContainerItem.Pitch = BL.ConvertingDataFactory.ConvertToInternalInMM(pitch);
+        });
       }
       
       public static int GetTopFinishingTurns(Document doc, object RebarContainerItem)
@@ -294,7 +303,10 @@ namespace ServiceReinforcement
       {
         RebarContainerItem dbContainerItem = BL.ConvertingDataFactory.TryGetRevitElement<RebarContainerItem>(RebarContainerItem, doc).Element;
         // The turn count is an integer and needs no unit conversion.
-        dbContainerItem.TopFinishingTurns = topFinishingTurns;
+        T.Using(doc, () =>
+        {
+          dbContainerItem.TopFinishingTurns = topFinishingTurns;
+        });
       }
     }
 }

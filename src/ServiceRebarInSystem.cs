@@ -20,8 +20,8 @@ namespace ServiceReinforcement
         #region Methods
 
         /// <summary>
-        /// Both the bar and the view are resolved from the same document. Clearing the mode is
-        /// called directly, with no transaction around it.
+        /// Both the bar and the view are resolved from the same document. Clearing the mode runs
+        /// in a transaction.
         /// </summary>
         public static void ClearPresentationMode(Autodesk.Revit.DB.Document doc, object rebarInSystem, object View)
         {
@@ -34,7 +34,10 @@ namespace ServiceReinforcement
             Autodesk.Revit.DB.View y = view.Element;
 
             //Function
-            x.ClearPresentationMode(y);
+            BLSystemReinforcement.Transact.Using(doc, () =>
+            {
+                x.ClearPresentationMode(y);
+            });
 
         }
 
@@ -130,8 +133,8 @@ namespace ServiceReinforcement
         }
 
         /// <summary>
-        /// Hides or shows one bar by index in one view. Unlike the presentation setters below, it
-        /// calls Revit directly without opening a transaction.
+        /// Hides or shows one bar by index in one view, in a transaction like the presentation
+        /// setters below.
         /// </summary>
         public static void SetBarHiddenStatus(Autodesk.Revit.DB.Document doc, object rebarInSystem, object View, int barIndex, bool hide)
         {
@@ -144,7 +147,10 @@ namespace ServiceReinforcement
             Autodesk.Revit.DB.View y = view.Element;
 
             //Funciton
-            x.SetBarHiddenStatus(y, barIndex, hide);
+            BLSystemReinforcement.Transact.Using(doc, () =>
+            {
+                x.SetBarHiddenStatus(y, barIndex, hide);
+            });
 
         }
 

@@ -135,6 +135,24 @@ namespace Autodesk.Revit.DB
         public ElementId GetTypeId() => TypeId;
 
         internal ElementId TypeId { get; set; } = ElementId.InvalidElementId;
+
+        /// <summary>
+        /// InvalidOperationException when no transaction is open: Revit changes an element's
+        /// settings only inside one.
+        /// </summary>
+        internal void CheckModifiable()
+        {
+            if (!Document.IsModifiable) throw new InvalidOperationException("The element can change only inside a transaction.");
+        }
+
+        /// <summary>
+        /// The value to set, after CheckModifiable.
+        /// </summary>
+        internal T InTransaction<T>(T value)
+        {
+            CheckModifiable();
+            return value;
+        }
     }
 
     public class View : Element

@@ -17,6 +17,8 @@ namespace Autodesk.Revit.DB.Structure
     {
         private WireLayout major;
         private WireLayout minor;
+        private double majorLapSpliceLength;
+        private double minorLapSpliceLength;
 
         private FabricSheetType(Document document) : base(document) { }
 
@@ -29,10 +31,9 @@ namespace Autodesk.Revit.DB.Structure
         public static ElementId CreateDefaultFabricSheetType(Document doc)
         {
             var type = new FabricSheetType(Check.NotNull(doc, nameof(doc)));
-            type.SetMajorLayoutAsNumberWithSpacing(2400 / 304.8, 75 / 304.8, 16, 150 / 304.8);
-            type.SetMinorLayoutAsNumberWithSpacing(6000 / 304.8, 100 / 304.8, 30, 200 / 304.8);
-            type.MajorLapSpliceLength = 300 / 304.8;
-            type.MinorLapSpliceLength = 300 / 304.8;
+            type.major = WireLayout.NumberWithSpacing(2400 / 304.8, 75 / 304.8, 16, 150 / 304.8);
+            type.minor = WireLayout.NumberWithSpacing(6000 / 304.8, 100 / 304.8, 30, 200 / 304.8);
+            type.majorLapSpliceLength = type.minorLapSpliceLength = 300 / 304.8;
             return type.Id;
         }
 
@@ -46,37 +47,37 @@ namespace Autodesk.Revit.DB.Structure
         /// As many major wires at the spacing as fit from the start overhang.
         /// </summary>
         public void SetMajorLayoutAsActualSpacing(double overallWidth, double minorStartOverhang, double spacing) =>
-            major = WireLayout.ActualSpacing(overallWidth, minorStartOverhang, spacing);
+            major = InTransaction(WireLayout.ActualSpacing(overallWidth, minorStartOverhang, spacing));
 
         /// <summary>
         /// The number of major wires spread evenly between the two overhangs.
         /// </summary>
         public void SetMajorLayoutAsFixedNumber(double overallWidth, double minorStartOverhang, double minorEndOverhang, int numberOfWires) =>
-            major = WireLayout.FixedNumber(overallWidth, minorStartOverhang, minorEndOverhang, numberOfWires);
+            major = InTransaction(WireLayout.FixedNumber(overallWidth, minorStartOverhang, minorEndOverhang, numberOfWires));
 
         /// <summary>
         /// The fewest major wires between the two overhangs whose even spacing is at most spacing.
         /// </summary>
         public void SetMajorLayoutAsMaximumSpacing(double overallWidth, double minorStartOverhang, double minorEndOverhang, double spacing) =>
-            major = WireLayout.MaximumSpacing(overallWidth, minorStartOverhang, minorEndOverhang, spacing);
+            major = InTransaction(WireLayout.MaximumSpacing(overallWidth, minorStartOverhang, minorEndOverhang, spacing));
 
         /// <summary>
         /// The number of major wires at the spacing from the start overhang.
         /// </summary>
         public void SetMajorLayoutAsNumberWithSpacing(double overallWidth, double minorStartOverhang, int numberOfWires, double spacing) =>
-            major = WireLayout.NumberWithSpacing(overallWidth, minorStartOverhang, numberOfWires, spacing);
+            major = InTransaction(WireLayout.NumberWithSpacing(overallWidth, minorStartOverhang, numberOfWires, spacing));
 
         public void SetMinorLayoutAsActualSpacing(double overallLength, double majorStartOverhang, double spacing) =>
-            minor = WireLayout.ActualSpacing(overallLength, majorStartOverhang, spacing);
+            minor = InTransaction(WireLayout.ActualSpacing(overallLength, majorStartOverhang, spacing));
 
         public void SetMinorLayoutAsFixedNumber(double overallLength, double majorStartOverhang, double majorEndOverhang, int numberOfWires) =>
-            minor = WireLayout.FixedNumber(overallLength, majorStartOverhang, majorEndOverhang, numberOfWires);
+            minor = InTransaction(WireLayout.FixedNumber(overallLength, majorStartOverhang, majorEndOverhang, numberOfWires));
 
         public void SetMinorLayoutAsMaximumSpacing(double overallLength, double majorStartOverhang, double majorEndOverhang, double spacing) =>
-            minor = WireLayout.MaximumSpacing(overallLength, majorStartOverhang, majorEndOverhang, spacing);
+            minor = InTransaction(WireLayout.MaximumSpacing(overallLength, majorStartOverhang, majorEndOverhang, spacing));
 
         public void SetMinorLayoutAsNumberWithSpacing(double overallLength, double majorStartOverhang, int numberOfWires, double spacing) =>
-            minor = WireLayout.NumberWithSpacing(overallLength, majorStartOverhang, numberOfWires, spacing);
+            minor = InTransaction(WireLayout.NumberWithSpacing(overallLength, majorStartOverhang, numberOfWires, spacing));
 
         public double OverallWidth => major.Size;
 
@@ -110,9 +111,17 @@ namespace Autodesk.Revit.DB.Structure
 
         private double WireArea => Math.PI * WireDiameter * WireDiameter / 4;
 
-        public double MajorLapSpliceLength { get; set; }
+        public double MajorLapSpliceLength
+        {
+            get => majorLapSpliceLength;
+            set => majorLapSpliceLength = InTransaction(value);
+        }
 
-        public double MinorLapSpliceLength { get; set; }
+        public double MinorLapSpliceLength
+        {
+            get => minorLapSpliceLength;
+            set => minorLapSpliceLength = InTransaction(value);
+        }
 
         /// <summary>
         /// The wire at the index in the direction: its distance from the sheet's edge, its length
@@ -254,6 +263,7 @@ namespace Autodesk.Revit.DB.Structure
     {
         private List<Curve> bendProfile;
         private double? cutLength;
+        private double coverOffset;
 
         private FabricSheet(Document document, Element host, ElementId typeId, List<Curve> bendProfile) : base(document)
         {
@@ -312,7 +322,7 @@ namespace Autodesk.Revit.DB.Structure
         /// </summary>
         public void SetBendProfile(CurveLoop bendProfile)
         {
-            this.bendProfile = ProfileCurves(bendProfile);
+            this.bendProfile = InTransaction(ProfileCurves(bendProfile));
         }
 
         /// <summary>
@@ -376,11 +386,15 @@ namespace Autodesk.Revit.DB.Structure
             set
             {
                 _ = Profile;
-                cutLength = Check.Positive(value, nameof(value));
+                cutLength = InTransaction(Check.Positive(value, nameof(value)));
             }
         }
 
-        public double CoverOffset { get; set; }
+        public double CoverOffset
+        {
+            get => coverOffset;
+            set => coverOffset = InTransaction(value);
+        }
 
         private static CurveLoop ToLoop(IEnumerable<Curve> curves)
         {
@@ -399,6 +413,11 @@ namespace Autodesk.Revit.DB.Structure
         private readonly List<ElementId> boundaryCurveIds = new List<ElementId>();
         private readonly List<ElementId> sheetIds = new List<ElementId>();
         private ElementId fabricSheetTypeId;
+        private double coverOffset;
+        private double majorLapSpliceLength;
+        private double minorLapSpliceLength;
+        private FabricSheetAlignment majorSheetAlignment = FabricSheetAlignment.NullAlignment;
+        private FabricSheetAlignment minorSheetAlignment = FabricSheetAlignment.NullAlignment;
 
         private FabricArea(Document document, ElementId areaTypeId, FabricSheetType sheetType, XYZ direction, XYZ directionOrigin) : base(document)
         {
@@ -406,8 +425,8 @@ namespace Autodesk.Revit.DB.Structure
             fabricSheetTypeId = sheetType.Id;
             Direction = direction;
             DirectionOrigin = directionOrigin;
-            MajorLapSpliceLength = sheetType.MajorLapSpliceLength;
-            MinorLapSpliceLength = sheetType.MinorLapSpliceLength;
+            majorLapSpliceLength = sheetType.MajorLapSpliceLength;
+            minorLapSpliceLength = sheetType.MinorLapSpliceLength;
         }
 
         /// <summary>
@@ -479,7 +498,11 @@ namespace Autodesk.Revit.DB.Structure
             return sheets;
         }
 
-        public double CoverOffset { get; set; }
+        public double CoverOffset
+        {
+            get => coverOffset;
+            set => coverOffset = InTransaction(value);
+        }
 
         /// <summary>
         /// The major direction, as a unit vector.
@@ -503,7 +526,7 @@ namespace Autodesk.Revit.DB.Structure
             set
             {
                 Check.ElementOf<FabricSheetType>(Document, value, nameof(value));
-                fabricSheetTypeId = value;
+                fabricSheetTypeId = InTransaction(value);
                 foreach (ElementId id in GetFabricSheetElementIds()) Document.GetElement(id).TypeId = value;
             }
         }
@@ -511,16 +534,32 @@ namespace Autodesk.Revit.DB.Structure
         /// <summary>
         /// The sheet type's major lap splice length until set.
         /// </summary>
-        public double MajorLapSpliceLength { get; set; }
+        public double MajorLapSpliceLength
+        {
+            get => majorLapSpliceLength;
+            set => majorLapSpliceLength = InTransaction(value);
+        }
 
         /// <summary>
         /// The sheet type's minor lap splice length until set.
         /// </summary>
-        public double MinorLapSpliceLength { get; set; }
+        public double MinorLapSpliceLength
+        {
+            get => minorLapSpliceLength;
+            set => minorLapSpliceLength = InTransaction(value);
+        }
 
-        public FabricSheetAlignment MajorSheetAlignment { get; set; } = FabricSheetAlignment.NullAlignment;
+        public FabricSheetAlignment MajorSheetAlignment
+        {
+            get => majorSheetAlignment;
+            set => majorSheetAlignment = InTransaction(value);
+        }
 
-        public FabricSheetAlignment MinorSheetAlignment { get; set; } = FabricSheetAlignment.NullAlignment;
+        public FabricSheetAlignment MinorSheetAlignment
+        {
+            get => minorSheetAlignment;
+            set => minorSheetAlignment = InTransaction(value);
+        }
     }
 
     /// <summary>

@@ -122,6 +122,7 @@ namespace Autodesk.Revit.DB.Structure
 
         public void ClearPresentationMode(View view)
         {
+            CheckModifiable();
             Check.NotNull(view, nameof(view));
             presentation.Remove(view.Id);
         }
@@ -132,7 +133,7 @@ namespace Autodesk.Revit.DB.Structure
         public void SetPresentationMode(View view, RebarPresentationMode presentationMode)
         {
             if (!CanApply(view)) throw new ArgumentException("A presentation mode cannot apply in a 3D view.", nameof(view));
-            presentation[view.Id] = presentationMode;
+            presentation[view.Id] = InTransaction(presentationMode);
         }
 
         /// <summary>
@@ -146,6 +147,7 @@ namespace Autodesk.Revit.DB.Structure
 
         public void SetBarHiddenStatus(View view, int barIndex, bool hide)
         {
+            CheckModifiable();
             Check.NotNull(view, nameof(view));
             CheckBarIndex(barIndex);
             if (hide) hiddenBars.Add((view.Id, barIndex));
@@ -190,11 +192,11 @@ namespace Autodesk.Revit.DB.Structure
 
         internal static bool CanApply(View view) => !(Check.NotNull(view, nameof(view)) is View3D);
 
-        internal void SetSolid(View3D view, bool value) => solid.Set(view, value, nameof(view));
+        internal void SetSolid(View3D view, bool value) => solid.Set(view, InTransaction(value), nameof(view));
 
         internal bool IsSolid(View3D view) => solid.Get(view, nameof(view));
 
-        internal void SetUnobscured(View view, bool value) => unobscured.Set(view, value, nameof(view));
+        internal void SetUnobscured(View view, bool value) => unobscured.Set(view, InTransaction(value), nameof(view));
 
         internal bool IsUnobscured(View view) => unobscured.Get(view, nameof(view));
 
@@ -256,8 +258,8 @@ namespace Autodesk.Revit.DB.Structure
             Check.Positive(spacing, nameof(spacing));
             Check.NotNegative(arrayLength, nameof(arrayLength));
             int spaces = Math.Max(0, (int)Math.Ceiling(arrayLength / spacing - Check.Tolerance));
-            MaxBarSpacing = spacing;
             SetLayout(RebarLayoutRule.MaximumSpacing, spaces + 1, spaces == 0 ? 0 : arrayLength / spaces, arrayLength, barsOnNormalSide, includeFirstBar, includeLastBar);
+            MaxBarSpacing = spacing;
         }
 
         internal void LayoutAsNumberWithSpacing(int numberOfBarPositions, double spacing, bool barsOnNormalSide, bool includeFirstBar, bool includeLastBar)
@@ -280,6 +282,7 @@ namespace Autodesk.Revit.DB.Structure
 
         private void SetLayout(RebarLayoutRule rule, int positions, double step, double arrayLength, bool normalSide, bool first, bool last)
         {
+            CheckModifiable();
             LayoutRule = rule;
             NumberOfBarPositions = positions;
             spacing = step;
@@ -454,19 +457,19 @@ namespace Autodesk.Revit.DB.Structure
         public DistributionType DistributionType
         {
             get => Distribution;
-            set => Distribution = value;
+            set => Distribution = InTransaction(value);
         }
 
         public bool IncludeFirstBar
         {
             get => IncludeFirst;
-            set => IncludeFirst = value;
+            set => IncludeFirst = InTransaction(value);
         }
 
         public bool IncludeLastBar
         {
             get => IncludeLast;
-            set => IncludeLast = value;
+            set => IncludeLast = InTransaction(value);
         }
 
         /// <summary>
@@ -475,13 +478,13 @@ namespace Autodesk.Revit.DB.Structure
         public double MaxSpacing
         {
             get => MaxBarSpacing;
-            set => MaxBarSpacing = Check.NotNegative(value, nameof(value));
+            set => MaxBarSpacing = InTransaction(Check.NotNegative(value, nameof(value)));
         }
 
         public string ScheduleMark
         {
             get => Mark;
-            set => Mark = value ?? "";
+            set => Mark = InTransaction(value ?? "");
         }
     }
 
@@ -549,7 +552,7 @@ namespace Autodesk.Revit.DB.Structure
         public string ScheduleMark
         {
             get => Mark;
-            set => Mark = value ?? "";
+            set => Mark = InTransaction(value ?? "");
         }
     }
 }

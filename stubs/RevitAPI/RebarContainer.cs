@@ -15,6 +15,7 @@ namespace Autodesk.Revit.DB.Structure
         private readonly List<RebarContainerItem> items = new List<RebarContainerItem>();
         private readonly PerViewFlag solid = new PerViewFlag();
         private readonly PerViewFlag unobscured = new PerViewFlag();
+        private string scheduleMark = "";
 
         private RebarContainer(Document document, Element host, ElementId typeId) : base(document)
         {
@@ -115,6 +116,7 @@ namespace Autodesk.Revit.DB.Structure
         /// </summary>
         public void RemoveItem(RebarContainerItem item)
         {
+            CheckModifiable();
             Check.NotNull(item, nameof(item));
             if (!Items.Contains(item)) throw new ArgumentException("The item is not in this container.", nameof(item));
             items.Remove(item);
@@ -126,6 +128,7 @@ namespace Autodesk.Revit.DB.Structure
         /// </summary>
         public void ClearItems()
         {
+            CheckModifiable();
             foreach (RebarContainerItem item in Items) Document.Remove(item.Id);
             items.Clear();
         }
@@ -133,7 +136,7 @@ namespace Autodesk.Revit.DB.Structure
         public void SetItemHiddenStatus(View view, int itemIndex, bool hide)
         {
             Check.NotNull(view, nameof(view));
-            GetItem(itemIndex).HiddenInView.Set(view, hide, nameof(view));
+            GetItem(itemIndex).HiddenInView.Set(view, InTransaction(hide), nameof(view));
         }
 
         public bool IsItemHidden(View view, int itemIndex)
@@ -142,15 +145,19 @@ namespace Autodesk.Revit.DB.Structure
             return GetItem(itemIndex).HiddenInView.Get(view, nameof(view));
         }
 
-        public void SetSolidInView(View3D view, bool solid) => this.solid.Set(view, solid, nameof(view));
+        public void SetSolidInView(View3D view, bool solid) => this.solid.Set(view, InTransaction(solid), nameof(view));
 
         public bool IsSolidInView(View3D view) => solid.Get(view, nameof(view));
 
-        public void SetUnobscuredInView(View view, bool unobscured) => this.unobscured.Set(view, unobscured, nameof(view));
+        public void SetUnobscuredInView(View view, bool unobscured) => this.unobscured.Set(view, InTransaction(unobscured), nameof(view));
 
         public bool IsUnobscuredInView(View view) => unobscured.Get(view, nameof(view));
 
-        public string ScheduleMark { get; set; } = "";
+        public string ScheduleMark
+        {
+            get => scheduleMark;
+            set => scheduleMark = InTransaction(value);
+        }
     }
 
     /// <summary>
@@ -216,7 +223,7 @@ namespace Autodesk.Revit.DB.Structure
         public double MaxSpacing
         {
             get => MaxBarSpacing;
-            set => MaxBarSpacing = Check.NotNegative(value, nameof(value));
+            set => MaxBarSpacing = InTransaction(Check.NotNegative(value, nameof(value)));
         }
 
         /// <summary>
@@ -225,13 +232,13 @@ namespace Autodesk.Revit.DB.Structure
         public double MultiplanarDepth
         {
             get => Depth;
-            set => Depth = Check.NotNegative(value, nameof(value));
+            set => Depth = InTransaction(Check.NotNegative(value, nameof(value)));
         }
 
         public double Pitch
         {
             get => HelixPitch;
-            set => HelixPitch = Check.NotNegative(value, nameof(value));
+            set => HelixPitch = InTransaction(Check.NotNegative(value, nameof(value)));
         }
 
         public int TopFinishingTurns
@@ -240,7 +247,7 @@ namespace Autodesk.Revit.DB.Structure
             set
             {
                 if (value < 0) throw new ArgumentException("The number of turns must not be negative.", nameof(value));
-                FinishingTurns = value;
+                FinishingTurns = InTransaction(value);
             }
         }
     }

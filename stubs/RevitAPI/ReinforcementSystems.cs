@@ -16,6 +16,8 @@ namespace Autodesk.Revit.DB.Structure
         private readonly List<ElementId> rebarInSystemIds = new List<ElementId>();
         private readonly PerViewFlag solid = new PerViewFlag();
         private readonly PerViewFlag unobscured = new PerViewFlag();
+        private double additionalTopCoverOffset;
+        private double additionalBottomCoverOffset;
 
         private AreaReinforcement(Document document, ElementId typeId) : base(document)
         {
@@ -98,9 +100,17 @@ namespace Autodesk.Revit.DB.Structure
 
         private void AddBars(RebarInSystem bars) => rebarInSystemIds.Add(bars.Id);
 
-        public double AdditionalTopCoverOffset { get; set; }
+        public double AdditionalTopCoverOffset
+        {
+            get => additionalTopCoverOffset;
+            set => additionalTopCoverOffset = InTransaction(value);
+        }
 
-        public double AdditionalBottomCoverOffset { get; set; }
+        public double AdditionalBottomCoverOffset
+        {
+            get => additionalBottomCoverOffset;
+            set => additionalBottomCoverOffset = InTransaction(value);
+        }
 
         /// <summary>
         /// The ids of the boundary's model curves, in the boundary's order.
@@ -112,11 +122,11 @@ namespace Autodesk.Revit.DB.Structure
         /// </summary>
         public IList<ElementId> GetRebarInSystemIds() => rebarInSystemIds.ToList();
 
-        public void SetSolidInView(View3D view, bool solid) => this.solid.Set(view, solid, nameof(view));
+        public void SetSolidInView(View3D view, bool solid) => this.solid.Set(view, InTransaction(solid), nameof(view));
 
         public bool IsSolidInView(View3D view) => solid.Get(view, nameof(view));
 
-        public void SetUnobscuredInView(View view, bool unobscured) => this.unobscured.Set(view, unobscured, nameof(view));
+        public void SetUnobscuredInView(View view, bool unobscured) => this.unobscured.Set(view, InTransaction(unobscured), nameof(view));
 
         public bool IsUnobscuredInView(View view) => unobscured.Get(view, nameof(view));
 
@@ -142,6 +152,7 @@ namespace Autodesk.Revit.DB.Structure
         private readonly PerViewFlag unobscured = new PerViewFlag();
         private ElementId primaryBarShapeId;
         private ElementId alternatingBarShapeId;
+        private double additionalOffset;
 
         private PathReinforcement(Document document, ElementId typeId) : base(document)
         {
@@ -183,7 +194,11 @@ namespace Autodesk.Revit.DB.Structure
 
         public IList<ElementId> GetRebarInSystemIds() => rebarInSystemIds.ToList();
 
-        public double AdditionalOffset { get; set; }
+        public double AdditionalOffset
+        {
+            get => additionalOffset;
+            set => additionalOffset = InTransaction(value);
+        }
 
         /// <summary>
         /// A RebarShape of the document, or InvalidElementId.
@@ -191,7 +206,7 @@ namespace Autodesk.Revit.DB.Structure
         public ElementId PrimaryBarShapeId
         {
             get => primaryBarShapeId;
-            set => primaryBarShapeId = CheckShapeId(value);
+            set => primaryBarShapeId = InTransaction(CheckShapeId(value));
         }
 
         /// <summary>
@@ -200,7 +215,7 @@ namespace Autodesk.Revit.DB.Structure
         public ElementId AlternatingBarShapeId
         {
             get => alternatingBarShapeId;
-            set => alternatingBarShapeId = CheckShapeId(value);
+            set => alternatingBarShapeId = InTransaction(CheckShapeId(value));
         }
 
         private ElementId CheckShapeId(ElementId id)
@@ -209,11 +224,11 @@ namespace Autodesk.Revit.DB.Structure
             return id;
         }
 
-        public void SetSolidInView(View3D view, bool solid) => this.solid.Set(view, solid, nameof(view));
+        public void SetSolidInView(View3D view, bool solid) => this.solid.Set(view, InTransaction(solid), nameof(view));
 
         public bool IsSolidInView(View3D view) => solid.Get(view, nameof(view));
 
-        public void SetUnobscuredInView(View view, bool unobscured) => this.unobscured.Set(view, unobscured, nameof(view));
+        public void SetUnobscuredInView(View view, bool unobscured) => this.unobscured.Set(view, InTransaction(unobscured), nameof(view));
 
         public bool IsUnobscuredInView(View view) => unobscured.Get(view, nameof(view));
 

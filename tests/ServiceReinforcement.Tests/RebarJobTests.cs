@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
+using BLSystemReinforcement;
 using BLSystemReinforcement.BLGeometry;
 using BLSystemReinforcement.RevitWrappers;
 using Xunit;
@@ -65,7 +66,7 @@ namespace ServiceReinforcement.Tests
         {
             var rebar = Bar();
             var accessor = ServiceRebar.GetShapeDrivenAccessor(Doc, rebar);
-            accessor.SetLayoutAsNumberWithSpacing(3, 200 / 304.8, true, true, true);
+            Transact.Using(Doc, () => accessor.SetLayoutAsNumberWithSpacing(3, 200 / 304.8, true, true, true));
             var third = ServiceRebar.CenterlineCurves(Doc, rebar.Id, false, false, false, "IncludeOnlyPlanarCurves", 2).Single();
             AssertMm(0, 400, 0, third.StartPoint);
             AssertMm(1000, 400, 0, third.EndPoint);
@@ -186,7 +187,7 @@ namespace ServiceReinforcement.Tests
             Assert.Equal(6, ServiceRebarContainer.ItemsCount(Doc, container));
             // The second loop takes the second normal: its bars are laid out upwards.
             var second = container.GetItem(5);
-            second.SetLayoutAsNumberWithSpacing(2, 1, true, true, true);
+            Transact.Using(Doc, () => second.SetLayoutAsNumberWithSpacing(2, 1, true, true, true));
             AssertMm(0, 0, 504.8, second.GetDistributionPath().GetEndPoint(1));
 
             var curves = ServiceCurveCollection.FromListOfCurves(Doc, Model.Rectangle(1000, 500).Take(2).ToList());
