@@ -25,12 +25,6 @@ namespace Autodesk.Revit.DB
             return id != null && elements.TryGetValue(id, out Element element) ? element : null;
         }
 
-        public ICollection<ElementId> Delete(ElementId id)
-        {
-            if (id == null || !elements.Remove(id)) throw new ArgumentException("No element with id " + id + " in the document.");
-            return new List<ElementId> { id };
-        }
-
         internal ElementId Add(Element element)
         {
             var id = new ElementId(nextId++);

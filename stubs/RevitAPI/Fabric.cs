@@ -124,15 +124,14 @@ namespace Autodesk.Revit.DB.Structure
         }
 
         /// <summary>
-        /// The wire at the index in the direction: its distance from the sheet's edge, its length
-        /// and diameter.
+        /// The wire at the index in the direction, with its distance from the sheet's edge.
         /// </summary>
         public FabricWireItem GetWireItem(int wireIndex, WireDistributionDirection direction)
         {
             WireLayout layout = Layout(direction);
             if (wireIndex < 0 || wireIndex >= layout.Count)
                 throw new ArgumentOutOfRangeException(nameof(wireIndex), "There are " + layout.Count + " wires in that direction.");
-            return new FabricWireItem(layout.Position(wireIndex), direction == WireDistributionDirection.Major ? OverallLength : OverallWidth, WireDiameter);
+            return new FabricWireItem(layout.Position(wireIndex));
         }
 
         /// <summary>
@@ -238,21 +237,15 @@ namespace Autodesk.Revit.DB.Structure
     /// </summary>
     public class FabricWireItem
     {
-        internal FabricWireItem(double distance, double wireLength, double wireDiameter)
+        internal FabricWireItem(double distance)
         {
             Distance = distance;
-            WireLength = wireLength;
-            WireDiameter = wireDiameter;
         }
 
         /// <summary>
         /// The distance from the sheet's edge across which the wires are distributed.
         /// </summary>
         public double Distance { get; }
-
-        public double WireLength { get; }
-
-        public double WireDiameter { get; }
     }
 
     /// <summary>

@@ -11,8 +11,6 @@ namespace Autodesk.Revit.DB.Structure
     /// </summary>
     public class RebarBarType : Element
     {
-        private double barDiameter = 12 / 304.8;
-
         private RebarBarType(Document document) : base(document) { }
 
         /// <summary>
@@ -20,11 +18,7 @@ namespace Autodesk.Revit.DB.Structure
         /// </summary>
         public static RebarBarType Create(Document doc) => new RebarBarType(Check.NotNull(doc, nameof(doc)));
 
-        public double BarDiameter
-        {
-            get => barDiameter;
-            set => barDiameter = Check.Positive(value, nameof(value));
-        }
+        public double BarDiameter { get; } = 12 / 304.8;
     }
 
     /// <summary>
