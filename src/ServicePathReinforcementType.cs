@@ -9,7 +9,7 @@ namespace ServiceReinforcement
     /// <summary>
     /// Wraps path reinforcement type creation so the new default type is made inside a transaction.
     /// </summary>
-    internal class ServicePathreinforcementType
+    internal class ServicePathReinforcementType
     {
         public static ElementId CreateDefaultPathReinforcementType(Document doc)
         {

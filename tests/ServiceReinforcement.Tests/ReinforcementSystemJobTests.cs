@@ -319,7 +319,7 @@ namespace ServiceReinforcement.Tests
         [Fact]
         public void PathReinforcementFollowsItsPathAndReleasesItsBars()
         {
-            ElementId pathTypeId = ServicePathreinforcementType.CreateDefaultPathReinforcementType(Doc);
+            ElementId pathTypeId = ServicePathReinforcementType.CreateDefaultPathReinforcementType(Doc);
             Assert.IsType<PathReinforcementType>(Doc.GetElement(pathTypeId));
             DS.Curve[] path = { Model.Line(0, 0, 0, 3000, 0, 0), Model.Line(3000, 0, 0, 3000, 2000, 0) };
             var pathReinforcement = ServicePathReinforcement.Create(Doc, model.Host, path.Cast<object>().ToList(), false, pathTypeId, model.BarType, model.HookType, null);
