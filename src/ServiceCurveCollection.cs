@@ -36,9 +36,7 @@ namespace ServiceReinforcement
         /// </summary>
         public static IList<Curve> GetCurves(Document doc, CurveCollection curveCollection)
         {
-            // The cast lets the factory take the Revit curve array as a plain enumerable of
-            // curves.
-            IList<Curve> curves = ConvertingDataFactory.TryGetOrSetDsCurves((System.Collections.IEnumerable)curveCollection.GetCurves(), doc);
+            IList<Curve> curves = ConvertingDataFactory.TryGetOrSetDsCurves(curveCollection.GetCurves(), doc);
             return curves;
         }
 

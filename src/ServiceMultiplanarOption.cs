@@ -1,4 +1,3 @@
-using System.IO;
 using BLSystemReinforcement;
 using BLSystemReinforcement.BLSystem;
 
@@ -16,7 +15,7 @@ namespace ServiceReinforcement
         /// <summary>
         /// Returns the numeric enum value, letting callers cast it back to MultiplanarOption.
         /// </summary>
-        public static int GetValue(object enumValue) => (int) EnumDescriptive.GetValue(enumValue);
+        public static int GetValue(object enumValue) => EnumDescriptive.GetValue(enumValue);
 
         public static Autodesk.Revit.DB.Structure.MultiplanarOption MultiplanarOption_IncludeAllMultiplanarCurves() =>
             Autodesk.Revit.DB.Structure.MultiplanarOption.IncludeAllMultiplanarCurves;

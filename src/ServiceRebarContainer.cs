@@ -36,13 +36,13 @@ namespace ServiceReinforcement
             bool useExistingShapeIfPossible,
             bool createNewShape)
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element; 
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element; 
             var rebarStyle = (Autodesk.Revit.DB.Structure.RebarStyle)ServiceRebarStyle.GetValue(RebarStyle); 
-            var dbRebarBarType = (Autodesk.Revit.DB.Structure.RebarBarType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
+            var dbRebarBarType = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
             // A null hook input skips the lookup and gives a null hook type instead of failing
             // inside the factory.
-            var dbStartRebarHookType = (StartRebarHookType==null)?null:(RebarHookType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(StartRebarHookType, doc).Element;
-            var dbEndRebarHookType = (EndRebarHookType == null) ? null : (RebarHookType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(EndRebarHookType, doc).Element;
+            var dbStartRebarHookType = (StartRebarHookType==null)?null:BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(StartRebarHookType, doc).Element;
+            var dbEndRebarHookType = (EndRebarHookType == null) ? null : BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(EndRebarHookType, doc).Element;
             var dbXYZNormal = BLSystem.ConvertingDataFactory.TryGetOrSetDbXYZ(XYZnormal).XYZ; 
             // The loop is copied into a list because the Revit call takes IList<Curve>, not the
             // wrapper.
@@ -79,11 +79,11 @@ namespace ServiceReinforcement
             object start_RebarHookOrientation,
             object end_RebarHookOrientation)
         { 
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
-            var dbRebarShape = (Autodesk.Revit.DB.Structure.RebarShape)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarShape>(RebarShape, doc).Element;
-            var dbRebarBarType = (Autodesk.Revit.DB.Structure.RebarBarType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
-            var dbStartRebarHookType =  (StartRebarHookType == null) ? null : (RebarHookType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(StartRebarHookType, doc).Element;
-            var dbEndRebarHookType = (EndRebarHookType == null)?null : (RebarHookType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(EndRebarHookType, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarShape = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarShape>(RebarShape, doc).Element;
+            var dbRebarBarType = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
+            var dbStartRebarHookType =  (StartRebarHookType == null) ? null : BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(StartRebarHookType, doc).Element;
+            var dbEndRebarHookType = (EndRebarHookType == null)?null : BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(EndRebarHookType, doc).Element;
             var dbXYZNormal = BLSystem.ConvertingDataFactory.TryGetOrSetDbXYZ(XYZnormal).XYZ;
             IList<Curve> dbCurves = new List<Curve>();
             foreach (Curve curve in curveLoopWrapper.GetLoop())
@@ -114,11 +114,11 @@ namespace ServiceReinforcement
             object start_RebarHookOrientation,
             object end_RebarHookOrientation)
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
-            var dbRebarShape = (Autodesk.Revit.DB.Structure.RebarShape)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarShape>(RebarShape, doc).Element;
-            var dbRebarBarType = (Autodesk.Revit.DB.Structure.RebarBarType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
-            var dbStartRebarHookType = (StartRebarHookType == null) ? null : (RebarHookType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(StartRebarHookType, doc).Element;
-            var dbEndRebarHookType = (EndRebarHookType == null) ? null : (RebarHookType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(EndRebarHookType, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarShape = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarShape>(RebarShape, doc).Element;
+            var dbRebarBarType = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
+            var dbStartRebarHookType = (StartRebarHookType == null) ? null : BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(StartRebarHookType, doc).Element;
+            var dbEndRebarHookType = (EndRebarHookType == null) ? null : BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(EndRebarHookType, doc).Element;
             var dbXYZNormal = BLSystem.ConvertingDataFactory.TryGetOrSetDbXYZ(XYZnormal).XYZ;
             var startOrientation = (RebarHookOrientation)ServiceRebarHookOrientation.GetValue(start_RebarHookOrientation);
             var endOrientation = (RebarHookOrientation)ServiceRebarHookOrientation.GetValue(end_RebarHookOrientation);
@@ -150,11 +150,11 @@ namespace ServiceReinforcement
             object start_RebarHookOrientation,
             object end_RebarHookOrientation)
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
-            var dbRebarShape = (Autodesk.Revit.DB.Structure.RebarShape)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarShape>(RebarShape, doc).Element;
-            var dbRebarBarType = (Autodesk.Revit.DB.Structure.RebarBarType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
-            var dbStartRebarHookType = (StartRebarHookType == null) ? null : (RebarHookType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(StartRebarHookType, doc).Element;
-            var dbEndRebarHookType = (EndRebarHookType == null) ? null : (RebarHookType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(EndRebarHookType, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarShape = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarShape>(RebarShape, doc).Element;
+            var dbRebarBarType = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
+            var dbStartRebarHookType = (StartRebarHookType == null) ? null : BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(StartRebarHookType, doc).Element;
+            var dbEndRebarHookType = (EndRebarHookType == null) ? null : BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(EndRebarHookType, doc).Element;
             var startOrientation = (RebarHookOrientation)ServiceRebarHookOrientation.GetValue(start_RebarHookOrientation);
             var endOrientation = (RebarHookOrientation)ServiceRebarHookOrientation.GetValue(end_RebarHookOrientation);
 
@@ -195,12 +195,12 @@ namespace ServiceReinforcement
             object start_RebarHookOrientation,
             object end_RebarHookOrientation)
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
-            var dbRebarShape = (Autodesk.Revit.DB.Structure.RebarShape)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarShape>(RebarShape, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarShape = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarShape>(RebarShape, doc).Element;
             var dbXYZNormal = BLSystem.ConvertingDataFactory.TryGetOrSetDbXYZ(XYZnormal).XYZ;
-            var dbRebarBarType = (Autodesk.Revit.DB.Structure.RebarBarType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
-            var dbStartRebarHookType = (StartRebarHookType == null) ? null : (RebarHookType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(StartRebarHookType, doc).Element;
-            var dbEndRebarHookType = (EndRebarHookType == null) ? null : (RebarHookType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(EndRebarHookType, doc).Element;
+            var dbRebarBarType = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
+            var dbStartRebarHookType = (StartRebarHookType == null) ? null : BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(StartRebarHookType, doc).Element;
+            var dbEndRebarHookType = (EndRebarHookType == null) ? null : BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(EndRebarHookType, doc).Element;
             var startOrientation = (RebarHookOrientation)ServiceRebarHookOrientation.GetValue(start_RebarHookOrientation);
             var endOrientation = (RebarHookOrientation)ServiceRebarHookOrientation.GetValue(end_RebarHookOrientation);
 
@@ -240,11 +240,11 @@ namespace ServiceReinforcement
             object start_RebarHookOrientation,
             object end_RebarHookOrientation)
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
-            var dbRebarShape = (Autodesk.Revit.DB.Structure.RebarShape)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarShape>(RebarShape, doc).Element;
-            var dbRebarBarType = (Autodesk.Revit.DB.Structure.RebarBarType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
-            var dbStartRebarHookType = (StartRebarHookType == null) ? null : (RebarHookType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(StartRebarHookType, doc).Element;
-            var dbEndRebarHookType = (EndRebarHookType == null) ? null : (RebarHookType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(EndRebarHookType, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarShape = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarShape>(RebarShape, doc).Element;
+            var dbRebarBarType = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
+            var dbStartRebarHookType = (StartRebarHookType == null) ? null : BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(StartRebarHookType, doc).Element;
+            var dbEndRebarHookType = (EndRebarHookType == null) ? null : BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(EndRebarHookType, doc).Element;
             var dbXYZNormal = BLSystem.ConvertingDataFactory.TryGetOrSetDbXYZ(XYZnormal).XYZ;
             var dbCurve = BLSystem.ConvertingDataFactory.TryGetOrSetDbCurve(curve,doc).DbCurve;
 
@@ -269,11 +269,11 @@ namespace ServiceReinforcement
             object start_RebarHookOrientation,
             object end_RebarHookOrientation)
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
-            var dbRebarShape = (Autodesk.Revit.DB.Structure.RebarShape)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarShape>(RebarShape, doc).Element;
-            var dbRebarBarType = (Autodesk.Revit.DB.Structure.RebarBarType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
-            var dbStartRebarHookType = (StartRebarHookType == null) ? null : (RebarHookType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(StartRebarHookType, doc).Element;
-            var dbEndRebarHookType = (EndRebarHookType == null) ? null : (RebarHookType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(EndRebarHookType, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarShape = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarShape>(RebarShape, doc).Element;
+            var dbRebarBarType = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
+            var dbStartRebarHookType = (StartRebarHookType == null) ? null : BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(StartRebarHookType, doc).Element;
+            var dbEndRebarHookType = (EndRebarHookType == null) ? null : BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarHookType>(EndRebarHookType, doc).Element;
             var dbXYZNormal = BLSystem.ConvertingDataFactory.TryGetOrSetDbXYZ(XYZnormal).XYZ;
             IList<Curve> dbCurves = new List<Curve>();
 
@@ -308,8 +308,8 @@ namespace ServiceReinforcement
             Object RebarContainer,
             Object Rebar)
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
-            var dbRebar = (Autodesk.Revit.DB.Structure.Rebar)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.Rebar>(Rebar, doc).Element; 
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebar = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.Rebar>(Rebar, doc).Element; 
             RebarContainerItem item = null;
 
             Transact.Using (doc, () =>
@@ -331,9 +331,9 @@ namespace ServiceReinforcement
             Object xVector_XYZ,
             Object yVector_XYZ)
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
-            var dbRebarShape = (Autodesk.Revit.DB.Structure.RebarShape)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarShape>(RebarShape, doc).Element;
-            var dbRebarBarType = (Autodesk.Revit.DB.Structure.RebarBarType)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarShape = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarShape>(RebarShape, doc).Element;
+            var dbRebarBarType = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBarType>(RebarBarType, doc).Element;
             var dborigin_XYZ = BLSystem.ConvertingDataFactory.TryGetOrSetDbXYZ(origin_XYZ).XYZ;
             var dbxVector_XYZ = BLSystem.ConvertingDataFactory.TryGetOrSetDbXYZ(xVector_XYZ).XYZ;
             var dbyVector_XYZ = BLSystem.ConvertingDataFactory.TryGetOrSetDbXYZ(yVector_XYZ).XYZ;
@@ -353,7 +353,7 @@ namespace ServiceReinforcement
             Document doc,
             Object RebarContainer)
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
 
             Transact.Using (doc, () =>
             {
@@ -409,7 +409,7 @@ namespace ServiceReinforcement
             Document doc,
             Object RebarContainer)
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
             var rebarContainerIterator = dbRebarContainer.GetRebarContainerIterator();
             IList<RebarContainerItem> Items = new List<RebarContainerItem>();
             while (rebarContainerIterator.MoveNext()) Items.Add(rebarContainerIterator.Current);
@@ -420,7 +420,7 @@ namespace ServiceReinforcement
             Object RebarContainer,
             int Index)
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
             // The index is passed straight to Revit and is zero-based, the same as the loop in
             // SetAllItemHiddenStatus, so it has to fall below ItemsCount.
             return dbRebarContainer.GetItem(Index);
@@ -435,7 +435,7 @@ namespace ServiceReinforcement
             int ItemIndex,
             bool Hide)
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
             Autodesk.Revit.DB.View dbView = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.View>(View, doc).Element;
 
 
@@ -450,7 +450,7 @@ namespace ServiceReinforcement
             Object View,
             bool Hide)
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
             Autodesk.Revit.DB.View dbView = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.View>(View, doc).Element;
 
             Transact.Using (doc, () =>
@@ -469,7 +469,7 @@ namespace ServiceReinforcement
             Document doc,
             Object RebarContainer)
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
             return dbRebarContainer.ItemsCount;
         }
 
@@ -478,7 +478,7 @@ namespace ServiceReinforcement
             Object RebarContainer,
             Object RebarContainerItem)
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
             // The item is resolved through the same element lookup as the container and has to
             // belong to it for Revit to remove it.
             var dbRebarContainerItem = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainerItem>(RebarContainerItem, doc).Element;
@@ -494,7 +494,7 @@ namespace ServiceReinforcement
         /// </summary>
         public static void SetSolidInView(Document doc, Object RebarContainer, Object View3D, bool Solid) 
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
             var View3Ddb = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.View3D>(View3D, doc).Element;
              
             Transact.Using (doc, () =>
@@ -509,7 +509,7 @@ namespace ServiceReinforcement
         /// </summary>
         public static void SetUnobscuredInView(Document doc, Object RebarContainer, Object View, bool Unobscured) 
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
             var dbView = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.View>(View, doc).Element;
 
             Transact.Using (doc, () =>
@@ -523,13 +523,13 @@ namespace ServiceReinforcement
         /// </summary>
         public static string GetScheduleMark(Document doc, Object RebarContainer) 
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
             return dbRebarContainer.ScheduleMark;
         }
 
         public static void SetScheduleMark(Document doc, Object RebarContainer, string ScheduleMark) 
         {
-            var dbRebarContainer = (Autodesk.Revit.DB.Structure.RebarContainer)BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
+            var dbRebarContainer = BLSystem.ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarContainer>(RebarContainer, doc).Element;
             Transact.Using(doc, () =>
             {
                 dbRebarContainer.ScheduleMark = ScheduleMark;

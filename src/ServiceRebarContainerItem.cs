@@ -122,7 +122,7 @@ namespace ServiceReinforcement
         Autodesk.Revit.DB.Line line = dbContainerItem.GetDistributionPath();
         // The path is a Revit Line, so the converted result is cast back to a DesignScript Line.
         // This depends on the conversion keeping the curve kind.
-        return (Autodesk.DesignScript.Geometry.Line) BG.BLGeometryConversion.BL_ToProtoType((Autodesk.Revit.DB.Curve)line, true);
+        return (Autodesk.DesignScript.Geometry.Line) BG.BLGeometryConversion.BL_ToProtoType(line, true);
       }
       
       /// <summary>
