@@ -78,13 +78,10 @@ namespace ServiceReinforcement
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
             // The setters below assign straight to this object's properties, with no transaction
             // around them.
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            var y = ConvertingDataFactory.ConvertFromInternalInMM(x.BarDiameter);
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Result
-            return y;
+            return ConvertingDataFactory.ConvertFromInternalInMM(dbRebarBendData.BarDiameter);
         }
 
         /// <summary>
@@ -94,13 +91,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            double a = ConvertingDataFactory.ConvertToInternalInMM(BarDiameterInMM);
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Set Variable to Element
-            x.BarDiameter = a;
+            dbRebarBendData.BarDiameter = ConvertingDataFactory.ConvertToInternalInMM(BarDiameterInMM);
         }
 
         /// <summary>
@@ -110,13 +104,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            var y = ConvertingDataFactory.ConvertFromInternalInMM( x.BendRadius);
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Result
-            return y;
+            return ConvertingDataFactory.ConvertFromInternalInMM(dbRebarBendData.BendRadius);
         }
 
         /// <summary>
@@ -126,13 +117,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            double a = ConvertingDataFactory.ConvertToInternalInMM(bendRadiusInMM);
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Set Variable to Element
-            x.BendRadius = a;
+            dbRebarBendData.BendRadius = ConvertingDataFactory.ConvertToInternalInMM(bendRadiusInMM);
         }
 
         /// <summary>
@@ -142,32 +130,26 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            var y = x.HookAngle0;
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Result
-            return y;
+            return dbRebarBendData.HookAngle0;
         }
 
         /// <summary>
         /// Stores the start hook angle in degrees. The value is rounded to the nearest whole
         /// number and then cast to an int, because the property is an integer.
         /// </summary>
-        public static void SetHookAngle0(Autodesk.Revit.DB.Document doc, object rebarBendData, double valueInMm)
+        public static void SetHookAngle0(Autodesk.Revit.DB.Document doc, object rebarBendData, double angleInDegrees)
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            // Math.Round with zero digits uses banker's rounding here, so a value of 2.5
-            // becomes 2 and 3.5 becomes 4.
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            int a = (int)Math.Round(valueInMm, 0);
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Set Variable to Element
-            x.HookAngle0 = a;
+            // Math.Round with zero digits uses banker's rounding here, so a value of 2.5
+            // becomes 2 and 3.5 becomes 4.
+            dbRebarBendData.HookAngle0 = (int)Math.Round(angleInDegrees, 0);
         }
 
         /// <summary>
@@ -177,29 +159,23 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            var y = x.HookAngle1;
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Result
-            return y;
+            return dbRebarBendData.HookAngle1;
         }
 
         /// <summary>
         /// Same rounding and int cast as the start hook angle, applied to the end of the bar.
         /// </summary>
-        public static void SetHookAngle1(Autodesk.Revit.DB.Document doc, object rebarBendData, double valueInMm)
+        public static void SetHookAngle1(Autodesk.Revit.DB.Document doc, object rebarBendData, double angleInDegrees)
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            int a = (int)Math.Round(valueInMm, 0);
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Set Variable to Element
-            x.HookAngle1 = a;
+            dbRebarBendData.HookAngle1 = (int)Math.Round(angleInDegrees, 0);
         }
 
         /// <summary>
@@ -209,13 +185,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            var y = ConvertingDataFactory.ConvertFromInternalInMM(x.HookBendRadius);
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Result
-            return y;
+            return ConvertingDataFactory.ConvertFromInternalInMM(dbRebarBendData.HookBendRadius);
         }
 
         /// <summary>
@@ -225,13 +198,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            var a = ConvertingDataFactory.ConvertToInternalInMM(valueInMm);
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Set Variable to Element
-            x.HookBendRadius = a;
+            dbRebarBendData.HookBendRadius = ConvertingDataFactory.ConvertToInternalInMM(valueInMm);
         }
 
         /// <summary>
@@ -241,13 +211,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            var y = ConvertingDataFactory.ConvertFromInternalInMM(x.HookLength0);
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Result
-            return y;
+            return ConvertingDataFactory.ConvertFromInternalInMM(dbRebarBendData.HookLength0);
         }
 
         /// <summary>
@@ -257,13 +224,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            var a = ConvertingDataFactory.ConvertToInternalInMM(valueInMm);
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Set Variable to Element
-            x.HookLength0 = a;
+            dbRebarBendData.HookLength0 = ConvertingDataFactory.ConvertToInternalInMM(valueInMm);
         }
 
         /// <summary>
@@ -273,13 +237,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            var y = ConvertingDataFactory.ConvertFromInternalInMM(x.HookLength1);
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Result
-            return y;
+            return ConvertingDataFactory.ConvertFromInternalInMM(dbRebarBendData.HookLength1);
         }
 
         /// <summary>
@@ -289,13 +250,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            var a = ConvertingDataFactory.ConvertToInternalInMM(valueInMm);
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Set Variable to Element
-            x.HookLength1 = a;
+            dbRebarBendData.HookLength1 = ConvertingDataFactory.ConvertToInternalInMM(valueInMm);
         }
 
         /// <summary>
@@ -306,13 +264,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            var y = x.HookOrient0;
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Result
-            return y;
+            return dbRebarBendData.HookOrient0;
         }
 
         /// <summary>
@@ -323,13 +278,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            Autodesk.Revit.DB.Structure.RebarHookOrientation a = (Autodesk.Revit.DB.Structure.RebarHookOrientation)ServiceRebarHookOrientation.GetValue(rebarHookOrientation);
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Set Variable to Element
-            x.HookOrient0 = a;
+            dbRebarBendData.HookOrient0 = (Autodesk.Revit.DB.Structure.RebarHookOrientation)ServiceRebarHookOrientation.GetValue(rebarHookOrientation);
         }
 
         /// <summary>
@@ -339,13 +291,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            var y = x.HookOrient1;
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Result
-            return y;
+            return dbRebarBendData.HookOrient1;
         }
 
         /// <summary>
@@ -356,13 +305,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarBendData> RebarBendData = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarBendData>(rebarBendData, doc);
-            Autodesk.Revit.DB.Structure.RebarBendData x = RebarBendData.Element;
-
-            //Variable
-            Autodesk.Revit.DB.Structure.RebarHookOrientation a = (Autodesk.Revit.DB.Structure.RebarHookOrientation)ServiceRebarHookOrientation.GetValue(rebarHookOrientation);
+            Autodesk.Revit.DB.Structure.RebarBendData dbRebarBendData = RebarBendData.Element;
 
             //Set Variable to Element
-            x.HookOrient1 = a;
+            dbRebarBendData.HookOrient1 = (Autodesk.Revit.DB.Structure.RebarHookOrientation)ServiceRebarHookOrientation.GetValue(rebarHookOrientation);
         }
 
         #endregion
