@@ -81,14 +81,13 @@ namespace ServiceReinforcement
         {
             //Get Element
             oRevitElement<Autodesk.Revit.DB.Structure.FabricSheet> FabricSheet_ = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.FabricSheet>(FabricSheet, doc);
-            Autodesk.Revit.DB.Structure.FabricSheet x = FabricSheet_.Element;
+            Autodesk.Revit.DB.Structure.FabricSheet FabricSheetDb = FabricSheet_.Element;
 
             //Actual
-            Autodesk.Revit.DB.CurveLoop BendProfile = x.GetBendProfile();
+            Autodesk.Revit.DB.CurveLoop BendProfile = FabricSheetDb.GetBendProfile();
 
             //Result
-            var a = new CurveLoopWrapper(BendProfile);
-            return a;
+            return new CurveLoopWrapper(BendProfile);
         }
 
         /// <summary>
@@ -99,14 +98,13 @@ namespace ServiceReinforcement
         {
             //Get Element
             oRevitElement<Autodesk.Revit.DB.Structure.FabricSheet> FabricSheet_ = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.FabricSheet>(FabricSheet, doc);
-            Autodesk.Revit.DB.Structure.FabricSheet x = FabricSheet_.Element;
+            Autodesk.Revit.DB.Structure.FabricSheet FabricSheetDb = FabricSheet_.Element;
 
             //Actual
-            Autodesk.Revit.DB.CurveLoop BendProfileWithFillets = x.GetBendProfileWithFillets();
+            Autodesk.Revit.DB.CurveLoop BendProfileWithFillets = FabricSheetDb.GetBendProfileWithFillets();
 
             //Result
-            var a = new CurveLoopWrapper(BendProfileWithFillets);
-            return a;
+            return new CurveLoopWrapper(BendProfileWithFillets);
         }
 
         /// <summary>
@@ -116,10 +114,10 @@ namespace ServiceReinforcement
         {
             //Get Element
             oRevitElement<Autodesk.Revit.DB.Structure.FabricSheet> FabricSheet_ = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.FabricSheet>(FabricSheet, doc);
-            Autodesk.Revit.DB.Structure.FabricSheet x = FabricSheet_.Element;
+            Autodesk.Revit.DB.Structure.FabricSheet FabricSheetDb = FabricSheet_.Element;
 
             //Actual
-            IList<Autodesk.Revit.DB.Curve> WireCenterlines = x.GetWireCenterlines();
+            IList<Autodesk.Revit.DB.Curve> WireCenterlines = FabricSheetDb.GetWireCenterlines();
 
             //Return to Dynamo
             IList<Autodesk.DesignScript.Geometry.Curve> Results = ConvertingDataFactory.ConvertToDsCurves(WireCenterlines);
@@ -158,12 +156,12 @@ namespace ServiceReinforcement
         {
             //Get Element
             oRevitElement<Autodesk.Revit.DB.Structure.FabricSheet> FabricSheet_ = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.FabricSheet>(FabricSheet, doc);
-            Autodesk.Revit.DB.Structure.FabricSheet x = FabricSheet_.Element;
+            Autodesk.Revit.DB.Structure.FabricSheet FabricSheetDb = FabricSheet_.Element;
 
             //Actual Method
             BLSystemReinforcement.Transact.Using(doc, () =>
             {
-                x.SetBendProfile(curveLoopWrapper.GetLoop());
+                FabricSheetDb.SetBendProfile(curveLoopWrapper.GetLoop());
             });
         }
 
@@ -175,13 +173,10 @@ namespace ServiceReinforcement
         {
             //Get Element
             oRevitElement<Autodesk.Revit.DB.Structure.FabricSheet> FabricSheet_ = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.FabricSheet>(FabricSheet, doc);
-            Autodesk.Revit.DB.Structure.FabricSheet x = FabricSheet_.Element;
-
-            //Actual
-            var y = ConvertingDataFactory.ConvertFromInternalInMM(x.BentFabricLongitudinalCutLength);
+            Autodesk.Revit.DB.Structure.FabricSheet FabricSheetDb = FabricSheet_.Element;
 
             //Result
-            return y;
+            return ConvertingDataFactory.ConvertFromInternalInMM(FabricSheetDb.BentFabricLongitudinalCutLength);
         }
 
         /// <summary>
@@ -191,12 +186,12 @@ namespace ServiceReinforcement
         {
             //Get Element
             oRevitElement<Autodesk.Revit.DB.Structure.FabricSheet> FabricSheet_ = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.FabricSheet>(FabricSheet, doc);
-            Autodesk.Revit.DB.Structure.FabricSheet x = FabricSheet_.Element;
+            Autodesk.Revit.DB.Structure.FabricSheet FabricSheetDb = FabricSheet_.Element;
 
             //Actual
             BLSystemReinforcement.Transact.Using(doc, () =>
             {
-                x.BentFabricLongitudinalCutLength = ConvertingDataFactory.ConvertToInternalInMM(lengthMM);
+                FabricSheetDb.BentFabricLongitudinalCutLength = ConvertingDataFactory.ConvertToInternalInMM(lengthMM);
             });
 
         }
@@ -208,13 +203,10 @@ namespace ServiceReinforcement
         {
             //Get Element
             oRevitElement<Autodesk.Revit.DB.Structure.FabricSheet> FabricSheet_ = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.FabricSheet>(FabricSheet, doc);
-            Autodesk.Revit.DB.Structure.FabricSheet x = FabricSheet_.Element;
-
-            //Actual
-            var y = ConvertingDataFactory.ConvertFromInternalInMM(x.CoverOffset);
+            Autodesk.Revit.DB.Structure.FabricSheet FabricSheetDb = FabricSheet_.Element;
 
             //Result
-            return y;
+            return ConvertingDataFactory.ConvertFromInternalInMM(FabricSheetDb.CoverOffset);
 
         }
         /// <summary>
@@ -224,12 +216,12 @@ namespace ServiceReinforcement
         {
             //Get Element
             oRevitElement<Autodesk.Revit.DB.Structure.FabricSheet> FabricSheet_ = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.FabricSheet>(FabricSheet, doc);
-            Autodesk.Revit.DB.Structure.FabricSheet x = FabricSheet_.Element;
+            Autodesk.Revit.DB.Structure.FabricSheet FabricSheetDb = FabricSheet_.Element;
 
             //Actual
             BLSystemReinforcement.Transact.Using(doc, () =>
             {
-                x.CoverOffset = ConvertingDataFactory.ConvertToInternalInMM(lengthMM);
+                FabricSheetDb.CoverOffset = ConvertingDataFactory.ConvertToInternalInMM(lengthMM);
             });
         }
 

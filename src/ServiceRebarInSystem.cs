@@ -27,16 +27,16 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem> RebarInSystem = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem>(rebarInSystem, doc);
-            Autodesk.Revit.DB.Structure.RebarInSystem x = RebarInSystem.Element;
+            Autodesk.Revit.DB.Structure.RebarInSystem rebarInSystemDb = RebarInSystem.Element;
 
             //Element 1
             oRevitElement<Autodesk.Revit.DB.View> view = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.View>(View, doc);
-            Autodesk.Revit.DB.View y = view.Element;
+            Autodesk.Revit.DB.View ViewDb = view.Element;
 
             //Function
             BLSystemReinforcement.Transact.Using(doc, () =>
             {
-                x.ClearPresentationMode(y);
+                rebarInSystemDb.ClearPresentationMode(ViewDb);
             });
 
         }
@@ -49,10 +49,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem> RebarInSystem = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem>(rebarInSystem, doc);
-            Autodesk.Revit.DB.Structure.RebarInSystem x = RebarInSystem.Element;
+            Autodesk.Revit.DB.Structure.RebarInSystem rebarInSystemDb = RebarInSystem.Element;
 
             //Function
-            bool DoesBarExist = x.DoesBarExistAtPosition(index);
+            bool DoesBarExist = rebarInSystemDb.DoesBarExistAtPosition(index);
 
             //Result
             return DoesBarExist;
@@ -66,10 +66,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem> RebarInSystem = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem>(rebarInSystem, doc);
-            Autodesk.Revit.DB.Structure.RebarInSystem x = RebarInSystem.Element;
+            Autodesk.Revit.DB.Structure.RebarInSystem rebarInSystemDb = RebarInSystem.Element;
 
             //Variable
-            Autodesk.Revit.DB.Structure.RebarBendData rebarBendData = x.GetBendData();
+            Autodesk.Revit.DB.Structure.RebarBendData rebarBendData = rebarInSystemDb.GetBendData();
 
             //Result
             return rebarBendData;
@@ -83,13 +83,13 @@ namespace ServiceReinforcement
         {
             //Get Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem> RebarInSystem = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem>(rebarInSystem, doc);
-            Autodesk.Revit.DB.Structure.RebarInSystem x = RebarInSystem.Element;
+            Autodesk.Revit.DB.Structure.RebarInSystem rebarInSystemDb = RebarInSystem.Element;
 
             //Function
-            IList<Autodesk.Revit.DB.Curve> y = x.GetCenterlineCurves(adjustForSelfIntersection, suppressHooks, suppressBendRadius);
+            IList<Autodesk.Revit.DB.Curve> centerlineCurves = rebarInSystemDb.GetCenterlineCurves(adjustForSelfIntersection, suppressHooks, suppressBendRadius);
 
             //Return to Dynamo
-            IList<Autodesk.DesignScript.Geometry.Curve> Results = ConvertingDataFactory.ConvertToDsCurves(y);
+            IList<Autodesk.DesignScript.Geometry.Curve> Results = ConvertingDataFactory.ConvertToDsCurves(centerlineCurves);
 
             //Result
             return Results;
@@ -102,15 +102,15 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem> RebarInSystem = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem>(rebarInSystem, doc);
-            Autodesk.Revit.DB.Structure.RebarInSystem x = RebarInSystem.Element;
+            Autodesk.Revit.DB.Structure.RebarInSystem rebarInSystemDb = RebarInSystem.Element;
 
             //Variable
-            Autodesk.Revit.DB.Line y = x.GetDistributionPath();
+            Autodesk.Revit.DB.Line distributionPath = rebarInSystemDb.GetDistributionPath();
 
 
             // The conversion returns a general geometry type, and the cast to Line assumes the
             // converted distribution path stays a line.
-            var Results = (Autodesk.DesignScript.Geometry.Line)y.BL_ToProtoType(nestIfNeeded: true);
+            var Results = (Autodesk.DesignScript.Geometry.Line)distributionPath.BL_ToProtoType(nestIfNeeded: true);
 
             //Return
             return Results;
@@ -123,10 +123,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem> RebarInSystem = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem>(rebarInSystem, doc);
-            Autodesk.Revit.DB.Structure.RebarInSystem x = RebarInSystem.Element;
+            Autodesk.Revit.DB.Structure.RebarInSystem rebarInSystemDb = RebarInSystem.Element;
 
             //Variable
-            Autodesk.Revit.DB.ElementId rebarHookType = x.GetHookTypeId(end);
+            Autodesk.Revit.DB.ElementId rebarHookType = rebarInSystemDb.GetHookTypeId(end);
 
             //Result
             return rebarHookType;
@@ -140,16 +140,16 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem> RebarInSystem = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem>(rebarInSystem, doc);
-            Autodesk.Revit.DB.Structure.RebarInSystem x = RebarInSystem.Element;
+            Autodesk.Revit.DB.Structure.RebarInSystem rebarInSystemDb = RebarInSystem.Element;
 
             //Element
             oRevitElement<Autodesk.Revit.DB.View> view = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.View>(View, doc);
-            Autodesk.Revit.DB.View y = view.Element;
+            Autodesk.Revit.DB.View ViewDb = view.Element;
 
-            //Funciton
+            //Function
             BLSystemReinforcement.Transact.Using(doc, () =>
             {
-                x.SetBarHiddenStatus(y, barIndex, hide);
+                rebarInSystemDb.SetBarHiddenStatus(ViewDb, barIndex, hide);
             });
 
         }
@@ -232,12 +232,10 @@ namespace ServiceReinforcement
         {
             //Element
             oRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem> RebarInSystem = ConvertingDataFactory.TryGetRevitElement<Autodesk.Revit.DB.Structure.RebarInSystem>(rebarInSystem, doc);
-            Autodesk.Revit.DB.Structure.RebarInSystem x = RebarInSystem.Element;
-
-            var y = x.ScheduleMark;
+            Autodesk.Revit.DB.Structure.RebarInSystem rebarInSystemDb = RebarInSystem.Element;
 
             //Result
-            return y;
+            return rebarInSystemDb.ScheduleMark;
         }
 
         /// <summary>
