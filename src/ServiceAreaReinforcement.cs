@@ -40,20 +40,20 @@ namespace ServiceReinforcement
             // read inside the transaction, not here.
             IElementIdGetter areaReinfIdGetter = ConvertingDataFactory.TryGetElementId(areaReinforcementTypeId, false);
             IElementIdGetter rebarTypeIdGetter = ConvertingDataFactory.TryGetElementId(rebarBarTypeId, false);
-            IElementIdGetter rebarHookTypeIdGetteer = ConvertingDataFactory.TryGetElementId(rebarHookTypeId, false);
+            IElementIdGetter rebarHookTypeIdGetter = ConvertingDataFactory.TryGetElementId(rebarHookTypeId, false);
 
             // Only the direction is checked for null, because a null major direction would reach
             // the Revit call with no meaningful error; the ids and host are passed on unchecked.
-            XYZ _majorDirector = ConvertingDataFactory.TryGetOrSetDbXYZ(majorDirection).XYZ;
-            if (_majorDirector == null) throw new Exception("Invalid direction");
+            XYZ _majorDirection = ConvertingDataFactory.TryGetOrSetDbXYZ(majorDirection).XYZ;
+            if (_majorDirection == null) throw new Exception("Invalid direction");
             AreaReinforcement areaReinforcement = null;
 
             // Revit only allows model changes inside an open transaction, so creation is wrapped
             // and the result is captured through the closure.
             Transact.Using(doc, () =>
             {
-                areaReinforcement = AreaReinforcement.Create(doc, hostElement, _majorDirector, areaReinfIdGetter.Id, rebarTypeIdGetter.Id,
-                rebarHookTypeIdGetteer.Id);
+                areaReinforcement = AreaReinforcement.Create(doc, hostElement, _majorDirection, areaReinfIdGetter.Id, rebarTypeIdGetter.Id,
+                rebarHookTypeIdGetter.Id);
             });
             // Null here means the lambda never assigned a value, for example when the transaction
             // helper did not run the action.
@@ -74,17 +74,17 @@ namespace ServiceReinforcement
             // Unlike the overload above, the direction is not checked for null before use.
             Element hostElementDb = ConvertingDataFactory.TryGetRevitElement<Element>(HostElement, doc).Element;
             ElementId _rebarBarTypeId = ConvertingDataFactory.TryGetElementId(rebarBarTypeId, false).Id;
-            ElementId _rebarHookTypeid = ConvertingDataFactory.TryGetElementId(rebarHookTypeId, false).Id;
-            XYZ _majorDirector = ConvertingDataFactory.TryGetOrSetDbXYZ(majorDirection).XYZ;
+            ElementId _rebarHookTypeId = ConvertingDataFactory.TryGetElementId(rebarHookTypeId, false).Id;
+            XYZ _majorDirection = ConvertingDataFactory.TryGetOrSetDbXYZ(majorDirection).XYZ;
 
             AreaReinforcement areaReinforcement = null;
             Transact.Using(doc, () =>
             {
                 // A new default area reinforcement type is created on every call, so repeated
                 // calls add one type element to the document each time.
-                areaReinforcement = AreaReinforcement.Create(doc, hostElementDb, _majorDirector,
+                areaReinforcement = AreaReinforcement.Create(doc, hostElementDb, _majorDirection,
                 ServiceAreaReinforcementType.CreateDefaultAreaReinforcementType(doc),
-                _rebarBarTypeId, _rebarHookTypeid);
+                _rebarBarTypeId, _rebarHookTypeId);
             });
             return areaReinforcement;
         }
@@ -106,9 +106,9 @@ namespace ServiceReinforcement
         {
             Element hostElementDb = ConvertingDataFactory.TryGetRevitElement<Element>(HostElement, doc).Element;
             ElementId _areaReinforcementTypeId = ConvertingDataFactory.TryGetElementId(areaReinforcementTypeId, false).Id;
-            ElementId rebarBarTypeIdGetter = ConvertingDataFactory.TryGetElementId(rebarBarTypeId, false).Id;
-            ElementId _rebarHookTypeidGetter = ConvertingDataFactory.TryGetElementId(rebarHookTypeId, false).Id;
-            XYZ _majorDirector = ConvertingDataFactory.TryGetOrSetDbXYZ(majorDirection).XYZ;
+            ElementId _rebarBarTypeId = ConvertingDataFactory.TryGetElementId(rebarBarTypeId, false).Id;
+            ElementId _rebarHookTypeId = ConvertingDataFactory.TryGetElementId(rebarHookTypeId, false).Id;
+            XYZ _majorDirection = ConvertingDataFactory.TryGetOrSetDbXYZ(majorDirection).XYZ;
             AreaReinforcement areaReinforcement = null;
             // Curves are converted before the transaction starts, so a conversion failure leaves
             // the document unchanged.
@@ -123,9 +123,9 @@ namespace ServiceReinforcement
             {
                 // This overload takes boundary curves instead of using the host outline, with the
                 // caller's area reinforcement type.
-                areaReinforcement = AreaReinforcement.Create(doc, hostElementDb, dbCurves, _majorDirector,
-                _areaReinforcementTypeId, rebarBarTypeIdGetter,
-                _rebarHookTypeidGetter);
+                areaReinforcement = AreaReinforcement.Create(doc, hostElementDb, dbCurves, _majorDirection,
+                _areaReinforcementTypeId, _rebarBarTypeId,
+                _rebarHookTypeId);
             });
             return areaReinforcement;
         }

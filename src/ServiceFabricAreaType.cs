@@ -17,12 +17,12 @@ namespace ServiceReinforcement
         /// </summary>
         public static ElementId CreateDefaultFabricAreaType(Document doc)
         {
-            ElementId ptype = null;
+            ElementId fabricAreaTypeId = null;
             Transact.Using(doc, () =>
             {
-                ptype = FabricAreaType.CreateDefaultFabricAreaType(doc);
+                fabricAreaTypeId = FabricAreaType.CreateDefaultFabricAreaType(doc);
             });
-            return ptype;
+            return fabricAreaTypeId;
         }
     }
 }

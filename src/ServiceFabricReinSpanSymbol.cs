@@ -18,7 +18,7 @@ namespace ServiceReinforcement
             object View,
             object FabricSheet,
             Autodesk.DesignScript.Geometry.Point dsPoint,
-            object SymbolSymbol)
+            object Symbol)
         {
 
             var viewDb = ConvertingDataFactory.TryGetRevitElement<View>(View, doc).Element;
@@ -27,7 +27,7 @@ namespace ServiceReinforcement
 
             var position = ConvertingDataFactory.TryGetOrSetDbXYZ(dsPoint).XYZ;
 
-            var symbolIdOfSymbolTag = ConvertingDataFactory.TryGetElementId(SymbolSymbol)
+            var symbolIdOfSymbolTag = ConvertingDataFactory.TryGetElementId(Symbol)
                .Id;
 
             FabricReinSpanSymbol fabricReinSpanSymbol = null;

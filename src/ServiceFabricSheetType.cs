@@ -14,12 +14,12 @@ namespace ServiceReinforcement
     {
         public static ElementId CreateDefaultFabricSheetType(Document doc)
         {
-            ElementId ptype = null;
+            ElementId fabricSheetTypeId = null;
             Transact.Using(doc, () =>
             {
-                ptype = FabricSheetType.CreateDefaultFabricSheetType(doc);
+                fabricSheetTypeId = FabricSheetType.CreateDefaultFabricSheetType(doc);
             });
-            return ptype;
+            return fabricSheetTypeId;
         }
 
         public static object IsCustom(Document document, object fabricSheetType)

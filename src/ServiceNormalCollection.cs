@@ -22,7 +22,7 @@ namespace ServiceReinforcement
         public static NormalCollection Create() => new NormalCollection();
 
         /// <summary>
-        /// Append Dottable
+        /// Append Normal
         /// <param name="normalCollection"></param>
         /// <param name="xyz"></param>
         /// </summary>
@@ -30,8 +30,8 @@ namespace ServiceReinforcement
         {
             // The input may be any value the factory can turn into an XYZ, not only a
             // design-script vector.
-            Autodesk.Revit.DB.XYZ dotable = ConvertingDataFactory.TryGetOrSetDbXYZ(xyz).XYZ;
-            normalCollection.Append(dotable);
+            Autodesk.Revit.DB.XYZ dbNormal = ConvertingDataFactory.TryGetOrSetDbXYZ(xyz).XYZ;
+            normalCollection.Append(dbNormal);
         }
 
         /// <summary>
@@ -44,8 +44,8 @@ namespace ServiceReinforcement
             foreach (Vector normal in normals)
             {
                 // Each vector is converted as given; nothing here normalizes its length.
-                Autodesk.Revit.DB.XYZ dotable = ConvertingDataFactory.TryGetOrSetDbXYZ(normal).XYZ;
-                normalCollection.Append(dotable);
+                Autodesk.Revit.DB.XYZ dbNormal = ConvertingDataFactory.TryGetOrSetDbXYZ(normal).XYZ;
+                normalCollection.Append(dbNormal);
             }
             return normalCollection;
         }

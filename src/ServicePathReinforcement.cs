@@ -67,19 +67,19 @@ namespace ServiceReinforcement
         public static IList<Autodesk.DesignScript.Geometry.Curve> GetCurves(
             Document doc, object PathReinforcement)
         {
-            var param = ConvertingDataFactory.TryGetRevitElement<PathReinforcement>(
+            var pathReinforcementGetter = ConvertingDataFactory.TryGetRevitElement<PathReinforcement>(
                 PathReinforcement, doc);
 
-            var pathReinforcement = param.Element;
+            var pathReinforcement = pathReinforcementGetter.Element;
             // The path is stored as model curve elements, so each id is fetched from the document
             // and its geometry curve read.
-            var curves = pathReinforcement.GetCurveElementIds();
+            var curveIds = pathReinforcement.GetCurveElementIds();
             IList<Autodesk.Revit.DB.Curve> revitCurves = new List<Autodesk.Revit.DB.Curve>();
-            foreach (var elementId in curves)
+            foreach (var elementId in curveIds)
             {
                 // This cast throws if an id does not resolve to a ModelCurve.
-                var doc_modelcurve = (ModelCurve) doc.GetElement(elementId);
-                revitCurves.Add(doc_modelcurve.GeometryCurve);
+                var modelCurve = (ModelCurve) doc.GetElement(elementId);
+                revitCurves.Add(modelCurve.GeometryCurve);
             }
 
             // Converted to Dynamo curves only after all Revit curves are collected, so the result

@@ -15,12 +15,12 @@ namespace ServiceReinforcement
         {
             // Holds the new type id set inside the delegate; null is returned if the delegate
             // never runs.
-            ElementId ptype = null;
+            ElementId pathReinforcementTypeId = null;
             Transact.Using(doc, () =>
             {
-                ptype = PathReinforcementType.CreateDefaultPathReinforcementType(doc);
+                pathReinforcementTypeId = PathReinforcementType.CreateDefaultPathReinforcementType(doc);
             });
-            return ptype;
+            return pathReinforcementTypeId;
         }
     }
 }

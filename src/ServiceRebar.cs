@@ -149,14 +149,14 @@ namespace ServiceReinforcement
             return dbRebar;
         }
 
-        public static IList<Autodesk.DesignScript.Geometry.Curve> CenterlineCurves(Document doc, object Rebar, bool adjustForSelftIntersection, bool surpressHooks, bool surpressBendRadius, object MultiplanarOption, int BarIndex)
+        public static IList<Autodesk.DesignScript.Geometry.Curve> CenterlineCurves(Document doc, object Rebar, bool adjustForSelfIntersection, bool suppressHooks, bool suppressBendRadius, object MultiplanarOption, int BarIndex)
         {
             var rebar = Rebar.TryGetRevitElement<Rebar>(doc).Element;
             // The option input is mapped and cast to the Revit MultiplanarOption enum.
             var multiplanarOption = (MultiplanarOption)ServiceMultiplanarOption.GetValue(MultiplanarOption);
 
             // BarIndex selects one bar of the set and must lie within the rebar's bar count.
-            var curvesRevit = rebar.GetCenterlineCurves(adjustForSelftIntersection, surpressHooks, surpressBendRadius, multiplanarOption, BarIndex);
+            var curvesRevit = rebar.GetCenterlineCurves(adjustForSelfIntersection, suppressHooks, suppressBendRadius, multiplanarOption, BarIndex);
             // Revit curves are converted to DesignScript curves so the node can display them.
             var curvesDS = curvesRevit.ConvertToDsCurves();
 

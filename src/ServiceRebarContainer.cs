@@ -191,7 +191,7 @@ namespace ServiceReinforcement
             Object StartRebarHookType,
             Object EndRebarHookType,
             Object XYZnormal,
-            CurveCollectionCollection curveLoopWrapperCollection,
+            CurveCollectionCollection curveCollectionCollection,
             object start_RebarHookOrientation,
             object end_RebarHookOrientation)
         {
@@ -212,7 +212,7 @@ namespace ServiceReinforcement
                 // Every curve becomes its own container item, with the one shape, bar type, hooks
                 // and normal shared by all. Two collections of three curves each give six items,
                 // not two.
-                foreach (CurveCollection collection in curveLoopWrapperCollection.GetCollections())
+                foreach (CurveCollection collection in curveCollectionCollection.GetCollections())
                 {
                     foreach (Curve curve in collection.GetCurves())
                     {

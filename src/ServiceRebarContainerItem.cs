@@ -87,11 +87,11 @@ namespace ServiceReinforcement
       /// The three flags go to Revit unchanged. The result is always a list of DesignScript curves,
       /// typed as object for the node output.
       /// </summary>
-      public static object GetCenterlineCurves(Document doc, object RebarContainerItem, bool adjustForSelftIntersection, bool surpressHooks, bool surpressBendRadius) 
+      public static object GetCenterlineCurves(Document doc, object RebarContainerItem, bool adjustForSelfIntersection, bool suppressHooks, bool suppressBendRadius) 
       {
         RebarContainerItem dbContainerItem = BL.ConvertingDataFactory.TryGetRevitElement<RebarContainerItem>(RebarContainerItem, doc).Element;
         IList<Curve> result = new List<Curve>(); 
-        IList<Autodesk.Revit.DB.Curve> curves = dbContainerItem.GetCenterlineCurves(adjustForSelftIntersection, surpressHooks, surpressBendRadius);
+        IList<Autodesk.Revit.DB.Curve> curves = dbContainerItem.GetCenterlineCurves(adjustForSelfIntersection, suppressHooks, suppressBendRadius);
         
         foreach(Autodesk.Revit.DB.Curve curve in curves)
         {
@@ -100,14 +100,14 @@ namespace ServiceReinforcement
         return result;
       }
 
-      public static object GetCenterlineCurves(Document doc, object RebarContainerItem, bool adjustForSelftIntersection, bool surpressHooks, bool surpressBendRadius, object MultiplanarOption)
+      public static object GetCenterlineCurves(Document doc, object RebarContainerItem, bool adjustForSelfIntersection, bool suppressHooks, bool suppressBendRadius, object MultiplanarOption)
       {
         RebarContainerItem dbContainerItem = BL.ConvertingDataFactory.TryGetRevitElement<RebarContainerItem>(RebarContainerItem, doc).Element;
         IList<Curve> result = new List<Curve>();
         // The multiplanar option comes in as a node value and is mapped back to the Revit enum
         // through its integer value before the cast.
         MultiplanarOption multiplanarOption = (MultiplanarOption)ServiceMultiplanarOption.GetValue(MultiplanarOption);
-        IList<Autodesk.Revit.DB.Curve> curves = dbContainerItem.GetCenterlineCurves(adjustForSelftIntersection, surpressHooks, surpressBendRadius, multiplanarOption);
+        IList<Autodesk.Revit.DB.Curve> curves = dbContainerItem.GetCenterlineCurves(adjustForSelfIntersection, suppressHooks, suppressBendRadius, multiplanarOption);
 
         foreach (Autodesk.Revit.DB.Curve curve in curves)
         {

@@ -13,13 +13,13 @@ namespace ServiceReinforcement
         /// </summary>
         public static object Create(Document doc, string Name, double coverDistance)
         {
-            RebarCoverType ret = null;
+            RebarCoverType rebarCoverType = null;
 
             Transact.Using(doc,
-                () => { ret = RebarCoverType.Create(doc, Name, coverDistance); });
+                () => { rebarCoverType = RebarCoverType.Create(doc, Name, coverDistance); });
 
             // Stays null if creation throws inside the transaction.
-            return ret;
+            return rebarCoverType;
         }
 
         /// <summary>

@@ -16,12 +16,12 @@ namespace ServiceReinforcement
         /// </summary>
         public static RebarHookType Create(Document doc, double angle, double multiplier)
         {
-            RebarHookType rebarBarType = null;
+            RebarHookType rebarHookType = null;
             Transact.Using(doc, () =>
             {
-                rebarBarType = RebarHookType.Create(doc, angle, multiplier);
+                rebarHookType = RebarHookType.Create(doc, angle, multiplier);
             });
-            return rebarBarType;
+            return rebarHookType;
         }
     }
 }
