@@ -151,9 +151,7 @@ return fabricArea;
 
         // Ids are resolved after the transaction ends so the new elements are already committed to
         // the document.
-        var list = convertedToIds.ToList().Select(id => ConvertingDataFactory.TryGetRevitElement<Element>(id, doc).Element).ToList();
-
-        return list;
+        return convertedToIds.ToList().Select(id => ConvertingDataFactory.TryGetRevitElement<Element>(id, doc).Element).ToList();
     }
 
     /// <summary>
@@ -193,8 +191,7 @@ return fabricArea;
 
         XYZ value = fabricArea.Direction;
 
-        var dsvalue = ConvertingDataFactory.TryGetOrSetDsVector(value).Vector;
-        return dsvalue;
+        return ConvertingDataFactory.TryGetOrSetDsVector(value).Vector;
     }
 
     public static Autodesk.DesignScript.Geometry.Point MajorDirectionOrigin(Document doc, object FabricArea)
@@ -205,8 +202,7 @@ return fabricArea;
 
         XYZ value = fabricArea.DirectionOrigin;
 
-        var dsvalue = ConvertingDataFactory.TryGetOrSetDsPoint(value).Point;
-        return dsvalue;
+        return ConvertingDataFactory.TryGetOrSetDsPoint(value).Point;
     }
 
     public static FabricAreaType FabricAreaType(Document doc, object FabricArea)

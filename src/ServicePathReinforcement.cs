@@ -84,8 +84,7 @@ namespace ServiceReinforcement
 
             // Converted to Dynamo curves only after all Revit curves are collected, so the result
             // keeps the element order.
-            var returnItem = ConvertingDataFactory.ConvertToDsCurves(revitCurves);
-            return returnItem;
+            return ConvertingDataFactory.ConvertToDsCurves(revitCurves);
         }
 
         /// <summary>
@@ -137,10 +136,9 @@ namespace ServiceReinforcement
 
             // Each id returned by the removal is resolved back to an element after the transaction
             // has finished.
-            var returnItems = ids.Select((ElementId x)
+            return ids.Select((ElementId x)
                     => ConvertingDataFactory.TryGetRevitElement<Element>(x, doc).Element)
                 .ToList();
-            return returnItems;
         }
 
         /// <summary>
@@ -151,9 +149,7 @@ namespace ServiceReinforcement
         {
             var pathReinforcementDb = ConvertingDataFactory
                 .TryGetRevitElement<PathReinforcement>(pathReinforcement, doc).Element;
-            var returnItem =
-                ConvertingDataFactory.ConvertFromInternalInMM(pathReinforcementDb.AdditionalOffset);
-            return returnItem;
+            return ConvertingDataFactory.ConvertFromInternalInMM(pathReinforcementDb.AdditionalOffset);
         }
 
         public static void AdditionalOffset(Document doc, object pathReinforcement, double offsetMM)
@@ -172,8 +168,7 @@ namespace ServiceReinforcement
             var pathReinforcementDb = ConvertingDataFactory
                 .TryGetRevitElement<PathReinforcement>(pathReinforcement, doc).Element;
             var idDb = pathReinforcementDb.PrimaryBarShapeId;
-            var returnItem = ConvertingDataFactory.TryGetRevitElement<Element>(idDb, doc).Element;
-            return returnItem;
+            return ConvertingDataFactory.TryGetRevitElement<Element>(idDb, doc).Element;
         }
 
         public static void PrimaryBarShape(Document doc, object pathReinforcement, object shape)
@@ -195,8 +190,7 @@ namespace ServiceReinforcement
             var pathReinforcementDb = ConvertingDataFactory
                 .TryGetRevitElement<PathReinforcement>(pathReinforcement, doc).Element;
             var idDb = pathReinforcementDb.AlternatingBarShapeId;
-            var returnItem = ConvertingDataFactory.TryGetRevitElement<Element>(idDb, doc).Element;
-            return returnItem;
+            return ConvertingDataFactory.TryGetRevitElement<Element>(idDb, doc).Element;
         }
 
         public static void AlternatingBarShape(Document doc, object pathReinforcement, object shape)
@@ -221,9 +215,8 @@ namespace ServiceReinforcement
                 .TryGetRevitElement<PathReinforcement>(pathReinforcement, doc).Element;
 
             var revitIds = pathReinforcementDb.GetRebarInSystemIds();
-            var returnItems = revitIds.Select((ElementId x) =>
+            return revitIds.Select((ElementId x) =>
                 ConvertingDataFactory.TryGetRevitElement<Element>(x, doc).Element).ToList();
-            return returnItems;
         }
     }
 }

@@ -301,8 +301,7 @@ namespace ServiceReinforcement
         {
             var rebar = Rebar.TryGetRevitElement<Rebar>(doc).Element;
 
-            var ret =  rebar.MaxSpacing.ConvertFromInternalInMM();
-            return ret;
+            return rebar.MaxSpacing.ConvertFromInternalInMM();
         }
 
         public static void SetMaxSpacing(Document doc, object Rebar, double MaxSpacing)

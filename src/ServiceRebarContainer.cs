@@ -284,17 +284,13 @@ namespace ServiceReinforcement
             var startOrientation = (RebarHookOrientation)ServiceRebarHookOrientation.GetValue(start_RebarHookOrientation);
             var endOrientation = (RebarHookOrientation)ServiceRebarHookOrientation.GetValue(end_RebarHookOrientation);
 
-            RebarContainerItem item = null;
-
             Transact.Using (doc, () =>
             {
                 // Each curve is appended on its own as a one-curve list, so a collection of four
                 // curves yields four items. The shape is expected to fit a single segment.
                 foreach (Curve curve in dbCurves)
                 {
-                    // Only the last appended item stays in this variable; the caller receives the
-                    // container, not the items.
-                    item = dbRebarContainer.AppendItemFromCurvesAndShape(dbRebarShape, dbRebarBarType, dbStartRebarHookType, dbEndRebarHookType, dbXYZNormal, new List<Curve>() { curve }, startOrientation, endOrientation);
+                    dbRebarContainer.AppendItemFromCurvesAndShape(dbRebarShape, dbRebarBarType, dbStartRebarHookType, dbEndRebarHookType, dbXYZNormal, new List<Curve>() { curve }, startOrientation, endOrientation);
 
                 }
             });

@@ -49,7 +49,7 @@ namespace ServiceReinforcement
                 .AlterArgument1((object data) => System.Convert.ToInt32(data)
                 );
 
-            var ret = maybe
+            return maybe
                 .CallOnItem((RebarCurvesData dbRebarCurvesData, int _index) =>
                 {
                     var curves = dbRebarCurvesData.GetAddedBarGeometry(_index).ToList();
@@ -58,8 +58,6 @@ namespace ServiceReinforcement
                     return curves.BL_ToProtoType(true);
                 })
                 .Iterate();
-
-            return ret;
         }
     }
 }
